@@ -135,7 +135,9 @@ namespace MonoTouch.Design {
         {
                 return type.Assembly.FullName == "monotouch, Version=0.0.0.0, Culture=neutral, PublicKeyToken=84e04ff9cfb79065"
                     || type.Assembly.FullName == "Xamarin.iOS, Version=0.0.0.0, Culture=neutral, PublicKeyToken=84e04ff9cfb79065"
-                    || type.Assembly.FullName == "Xamarin.TVOS, Version=0.0.0.0, Culture=neutral, PublicKeyToken=84e04ff9cfb79065";
+                    || type.Assembly.FullName == "Xamarin.TVOS, Version=0.0.0.0, Culture=neutral, PublicKeyToken=84e04ff9cfb79065"
+                    // the unsigned stand-in binding of stubs/monotouch
+                    || type.Assembly.FullName == "monotouch, Version=0.0.0.0, Culture=neutral, PublicKeyToken=null";
         }
 
         public static bool IsDeclaredInMonoTouch (this MemberInfo member)
@@ -273,7 +275,7 @@ namespace MonoTouch.Design {
         /// The name is used as a class selector on UIColor, for example "redColor". When UIColor
         /// does not respond to it, null is returned rather than an exception.
         /// </summary>
-        public static UIColor GetSystemColor (string name)
+        public static UIColor GetSystemColor (this string name)
         {
                 var sel = Selector.GetHandle (name);
 

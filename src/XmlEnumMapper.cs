@@ -78,7 +78,7 @@ namespace MonoTouch.Design {
 			}
 		}
 
-		public static UIKit.UILineBreakMode LineBreakEnumFromParagraphStyle (string value)
+		public static UIKit.UILineBreakMode LineBreakEnumFromParagraphStyle (this string value)
 		{			
 			switch (value) {
 			case "wordWrapping":

@@ -12,7 +12,8 @@ namespace MonoTouch.Design {
 		public static void Serialize (Storyboard storyboard, TextWriter writer)
 		{
 			var document = new XDocument (
-				new XDeclaration ("1.0", "UTF-8", "no")
+				new XDeclaration ("1.0", "UTF-8", "no"),
+				storyboard.Element
 			);
 
 			var xtw = new XcodeStyleXmlWriter (writer);
@@ -26,6 +27,10 @@ namespace MonoTouch.Design {
 		{
 			var xtw = new XcodeStyleXmlWriter (writer);
 
+			// A model object is written as its current Element; anything else must be an XElement.
+			var model = thing as ModelObject;
+			var element = model != null ? model.Element : (XElement) thing;
+			element.WriteTo (xtw);
 
 			xtw.Close ();
 		}

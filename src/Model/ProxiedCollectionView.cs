@@ -1,0 +1,31 @@
+using System.Linq;
+
+namespace MonoTouch.Design
+{
+	/// <summary>
+	/// A collection view; its cells are its subviews, in document order.
+	/// </summary>
+	public class ProxiedCollectionView : ProxiedView
+	{
+		public ProxiedCollectionViewCell[] Cells {
+			get { return Subviews.OfType<ProxiedCollectionViewCell> ().ToArray (); }
+		}
+
+		public ProxiedCollectionReusableView HeaderView { get; set; }
+
+		public ProxiedCollectionReusableView FooterView { get; set; }
+
+		public ProxiedView BackgroundView { get; set; }
+	}
+
+	public class ProxiedCollectionReusableView : ProxiedView
+	{
+		public override bool CanConstrain {
+			get { return false; }
+		}
+	}
+
+	public class ProxiedCollectionViewCell : ProxiedCollectionReusableView
+	{
+	}
+}

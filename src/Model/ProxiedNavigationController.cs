@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace MonoTouch.Design
+{
+	public class ProxiedNavigationController : ProxiedViewController
+	{
+		public ProxiedNavigationBar NavigationBar { get; set; }
+
+		public ProxiedToolbar Toolbar { get; set; }
+
+		public bool NavigationBarHidden { get; set; }
+
+		/// <summary>
+		/// The toolbar shows only when the document says toolbarHidden="NO".
+		/// </summary>
+		public bool ToolbarHidden {
+			get { return Element == null || (string)Element.Attribute ("toolbarHidden") != "NO"; }
+		}
+
+		public override IEnumerable<ModelObject> Children {
+			get { return base.Children.Concat (new ModelObject[] { NavigationBar, Toolbar }.Where (m => m != null)); }
+		}
+	}
+}

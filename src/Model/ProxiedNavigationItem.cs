@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+
+namespace MonoTouch.Design
+{
+	public class ProxiedNavigationItem : ProxiedView
+	{
+		public ProxiedNavigationItem ()
+		{
+			LeftBarButtonItems = new List<ProxiedBarButtonItem> ();
+			RightBarButtonItems = new List<ProxiedBarButtonItem> ();
+		}
+
+		public List<ProxiedBarButtonItem> LeftBarButtonItems { get; private set; }
+
+		public List<ProxiedBarButtonItem> RightBarButtonItems { get; private set; }
+
+		public ProxiedView TitleView { get; set; }
+
+		public override bool CanConstrain {
+			get { return false; }
+		}
+	}
+}

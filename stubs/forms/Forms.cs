@@ -1,0 +1,13 @@
+// Stand-in for Xamarin.Forms' Forms class in the Xamarin.Forms iOS platform assembly: Init records that Forms was initialised.
+namespace Xamarin.Forms
+{
+	public static class Forms
+	{
+		public static bool IsInitialized { get; private set; }
+
+		public static void Init ()
+		{
+			IsInitialized = true;
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// Stand-in for the iOS CoreGraphics binding: CGImage, the pixels of a UIImage.
+using System;
+using SkiaSharp;
+
+namespace MonoTouch.CoreGraphics
+{
+	public class CGImage
+	{
+		internal SKImage Image;
+
+		internal CGImage (SKImage image)
+		{
+			Image = image;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+// Stand-in for the iOS binding's Foundation enums, with Foundation's values.
+using System;
+
+namespace MonoTouch.Foundation
+{
+	public enum NSDateFormatterStyle
+	{
+		None = 0,
+		Short = 1,
+		Medium = 2,
+		Long = 3,
+		Full = 4,
+	}
+}

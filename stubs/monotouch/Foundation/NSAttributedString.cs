@@ -1,0 +1,34 @@
+// Stand-in for the iOS binding's Foundation.NSAttributedString: text with the attributes of each run.
+using System;
+using System.Collections.Generic;
+using MonoTouch.ObjCRuntime;
+
+namespace MonoTouch.Foundation
+{
+	[Register ("NSAttributedString")]
+	public class NSAttributedString : NSObject
+	{
+		internal List<KeyValuePair<string, NSDictionary>> runs = new List<KeyValuePair<string, NSDictionary>> ();
+
+		public NSAttributedString ()
+		{
+		}
+
+		public NSAttributedString (IntPtr handle) : base (handle)
+		{
+		}
+
+		public NSAttributedString (string str, NSDictionary attributes)
+		{
+			runs.Add (new KeyValuePair<string, NSDictionary> (str, attributes));
+		}
+
+		public string Value {
+			get { return string.Concat (runs.ConvertAll (r => r.Key)); }
+		}
+
+		public int Length {
+			get { return Value.Length; }
+		}
+	}
+}

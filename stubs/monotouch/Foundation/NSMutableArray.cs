@@ -1,0 +1,23 @@
+// Stand-in for the iOS binding's Foundation.NSMutableArray.
+using System;
+using MonoTouch.ObjCRuntime;
+
+namespace MonoTouch.Foundation
+{
+	[Register ("NSMutableArray")]
+	public class NSMutableArray : NSArray
+	{
+		public NSMutableArray ()
+		{
+		}
+
+		public NSMutableArray (IntPtr handle) : base (handle)
+		{
+		}
+
+		public void Add (NSObject obj)
+		{
+			items.Add (obj);
+		}
+	}
+}

@@ -1,0 +1,29 @@
+// Stand-in for the iOS binding's Foundation.NSMutableDictionary.
+using System;
+using MonoTouch.ObjCRuntime;
+
+namespace MonoTouch.Foundation
+{
+	[Register ("NSMutableDictionary")]
+	public class NSMutableDictionary : NSDictionary
+	{
+		public NSMutableDictionary ()
+		{
+		}
+
+		public NSMutableDictionary (IntPtr handle) : base (handle)
+		{
+		}
+
+		public NSMutableDictionary (NSDictionary other)
+		{
+			foreach (var item in other)
+				this [item.Key] = item.Value;
+		}
+
+		public bool Remove (NSObject key)
+		{
+			return RemoveKey (key);
+		}
+	}
+}

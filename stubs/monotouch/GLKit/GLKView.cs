@@ -1,0 +1,55 @@
+// Stand-in for the iOS GLKit binding: the OpenGL view and controller (the designer shows placeholders for them) and their drawable formats.
+using System;
+using System.Drawing;
+using MonoTouch.Foundation;
+using MonoTouch.UIKit;
+
+namespace MonoTouch.GLKit
+{
+	public class GLKView : UIView
+	{
+		public GLKView ()
+		{
+		}
+
+		public GLKView (IntPtr handle) : base (handle)
+		{
+		}
+
+		public GLKView (RectangleF frame) : base (frame)
+		{
+		}
+
+		public GLKViewDrawableDepthFormat DrawableDepthFormat { get; set; }
+
+		public GLKViewDrawableMultisample DrawableMultisample { get; set; }
+
+		public GLKViewDrawableStencilFormat DrawableStencilFormat { get; set; }
+	}
+
+	public class GLKViewController : UIViewController
+	{
+		public GLKViewController ()
+		{
+		}
+
+		public GLKViewController (IntPtr handle) : base (handle)
+		{
+		}
+	}
+
+	public enum GLKViewDrawableDepthFormat
+	{
+		FormatNone, Format16, Format24,
+	}
+
+	public enum GLKViewDrawableMultisample
+	{
+		None, Sample4x,
+	}
+
+	public enum GLKViewDrawableStencilFormat
+	{
+		FormatNone, Format8,
+	}
+}

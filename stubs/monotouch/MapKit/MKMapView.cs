@@ -1,0 +1,22 @@
+// Stand-in for the iOS MapKit binding: the map view, which the designer shows as a placeholder.
+using System;
+using System.Drawing;
+using MonoTouch.UIKit;
+
+namespace MonoTouch.MapKit
+{
+	public class MKMapView : UIView
+	{
+		public MKMapView ()
+		{
+		}
+
+		public MKMapView (IntPtr handle) : base (handle)
+		{
+		}
+
+		public MKMapView (RectangleF frame) : base (frame)
+		{
+		}
+	}
+}

@@ -1,0 +1,241 @@
+// Stand-in for the iOS UIKit binding: UIViewController, which loads its view by sending loadView, and its containment.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using MonoTouch.Foundation;
+using MonoTouch.ObjCRuntime;
+
+namespace MonoTouch.UIKit
+{
+	public class UIViewController : UIResponder
+	{
+		UIView view;
+		UIViewController parent;
+		readonly List<UIViewController> children = new List<UIViewController> ();
+		UINavigationItem navigationItem;
+		UITabBarItem tabBarItem;
+		UILayoutGuideSupport topLayoutGuide;
+		UILayoutGuideSupport bottomLayoutGuide;
+		UIRectEdge edgesForExtendedLayout = UIRectEdge.All;
+		bool automaticallyAdjustsScrollViewInsets = true;
+		UIBarButtonItem [] toolbarItems;
+
+		public UIViewController ()
+		{
+		}
+
+		public UIViewController (IntPtr handle) : base (handle)
+		{
+		}
+
+		// A missing view is loaded by sending loadView, so that a swizzled implementation answers.
+		public UIView View {
+			get {
+				if (view == null) {
+					Messaging.void_objc_msgSend (Handle, Selector.GetHandle ("loadView"));
+					if (view != null)
+						ViewDidLoad ();
+				}
+				return view;
+			}
+			set { view = value; }
+		}
+
+		public bool IsViewLoaded {
+			get { return view != null; }
+		}
+
+		[Export ("loadView")]
+		public virtual void LoadView ()
+		{
+			View = new UIView (UIScreen.MainScreen.Bounds) { AutoresizingMask = UIViewAutoresizing.FlexibleWidth | UIViewAutoresizing.FlexibleHeight };
+		}
+
+		public virtual void ViewDidLoad ()
+		{
+		}
+
+		[Export ("title")]
+		public string Title { get; set; }
+
+		public UIRectEdge EdgesForExtendedLayout {
+			get { return edgesForExtendedLayout; }
+			set { edgesForExtendedLayout = value; }
+		}
+
+		public bool ExtendedLayoutIncludesOpaqueBars { get; set; }
+
+		public bool AutomaticallyAdjustsScrollViewInsets {
+			get { return automaticallyAdjustsScrollViewInsets; }
+			set { automaticallyAdjustsScrollViewInsets = value; }
+		}
+
+		public bool HidesBottomBarWhenPushed { get; set; }
+
+		public SizeF ContentSizeForViewInPopover { get; set; }
+
+		// The items a navigation controller's toolbar shows while this controller is on top.
+		public UIBarButtonItem [] ToolbarItems {
+			get { return toolbarItems; }
+			set { SetToolbarItems (value, false); }
+		}
+
+		public void SetToolbarItems (UIBarButtonItem [] items, bool animated)
+		{
+			toolbarItems = items;
+			if (parent != null)
+				parent.ChildrenChanged ();
+		}
+
+		public UIViewController ParentViewController {
+			get { return parent; }
+		}
+
+		public UIViewController [] ChildViewControllers {
+			get { return children.ToArray (); }
+		}
+
+		public virtual void AddChildViewController (UIViewController childController)
+		{
+			if (childController == null || childController.parent == this)
+				return;
+			childController.RemoveFromParentViewController ();
+			children.Add (childController);
+			childController.parent = this;
+			ChildrenChanged ();
+		}
+
+		public void RemoveFromParentViewController ()
+		{
+			var old = parent;
+			if (old == null)
+				return;
+			old.children.Remove (this);
+			parent = null;
+			old.ChildrenChanged ();
+		}
+
+		internal virtual void ChildrenChanged ()
+		{
+			if (view != null)
+				view.SetNeedsLayout ();
+		}
+
+		// Lays out the views of a container controller; called by its container view's LayoutSubviews.
+		internal virtual void LayoutContainer (UIView container)
+		{
+		}
+
+		internal static float StatusBarHeight {
+			get {
+				var app = UIApplication.SharedApplication;
+				return app == null ? 0 : app.StatusBarFrame.Height;
+			}
+		}
+
+		T FindAncestor<T> () where T : UIViewController
+		{
+			for (var vc = parent; vc != null; vc = vc.parent) {
+				var result = vc as T;
+				if (result != null)
+					return result;
+			}
+			return null;
+		}
+
+		public UINavigationController NavigationController {
+			get { return FindAncestor<UINavigationController> (); }
+		}
+
+		public UITabBarController TabBarController {
+			get { return FindAncestor<UITabBarController> (); }
+		}
+
+		public UISplitViewController SplitViewController {
+			get { return FindAncestor<UISplitViewController> (); }
+		}
+
+		public UINavigationItem NavigationItem {
+			get {
+				if (navigationItem == null)
+					navigationItem = new UINavigationItem { Title = Title };
+				return navigationItem;
+			}
+		}
+
+		public UITabBarItem TabBarItem {
+			get {
+				if (tabBarItem == null)
+					tabBarItem = new UITabBarItem { Title = Title };
+				return tabBarItem;
+			}
+			set {
+				tabBarItem = value;
+				if (parent != null)
+					parent.ChildrenChanged ();
+			}
+		}
+
+		// Views are laid out below a navigation bar and above tab bars and toolbars, so only the status bar
+		// can cover the top of a view.
+		public IUILayoutSupport TopLayoutGuide {
+			get {
+				if (topLayoutGuide == null)
+					topLayoutGuide = new UILayoutGuideSupport { Controller = this, Top = true };
+				return topLayoutGuide;
+			}
+		}
+
+		public IUILayoutSupport BottomLayoutGuide {
+			get {
+				if (bottomLayoutGuide == null)
+					bottomLayoutGuide = new UILayoutGuideSupport { Controller = this };
+				return bottomLayoutGuide;
+			}
+		}
+	}
+
+	class UILayoutGuideSupport : NSObject, IUILayoutSupport
+	{
+		internal UIViewController Controller;
+		internal bool Top;
+
+		public UILayoutGuideSupport ()
+		{
+		}
+
+		public UILayoutGuideSupport (IntPtr handle) : base (handle)
+		{
+		}
+
+		public float Length {
+			get {
+				if (!Top)
+					return 0;
+				var nav = Controller.NavigationController;
+				return nav != null && !nav.NavigationBarHidden ? 0 : UIViewController.StatusBarHeight;
+			}
+		}
+	}
+
+	// The view of a container controller: it hands its layout to the controller.
+	class UILayoutContainerView : UIView
+	{
+		internal UIViewController Owner;
+
+		public UILayoutContainerView ()
+		{
+		}
+
+		public UILayoutContainerView (IntPtr handle) : base (handle)
+		{
+		}
+
+		public override void LayoutSubviews ()
+		{
+			base.LayoutSubviews ();
+			if (Owner != null)
+				Owner.LayoutContainer (this);
+		}
+	}
+}
