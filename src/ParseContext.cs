@@ -63,6 +63,10 @@ namespace MonoTouch.Design
 			return new ParseContext (element, null, targetRuntime, parser);
 		}
 
+		/// <summary>
+		/// The device family a document's targetRuntime names ("iOS.CocoaTouch.iPad", "AppleTV",
+		/// "watchKit"); iPhone for any other.
+		/// </summary>
 		internal static DeviceFamily ReadTargetRuntime (XElement document)
 		{
 			switch ((string) document.Attribute ("targetRuntime")) {

@@ -114,7 +114,7 @@ namespace MonoTouch.Design
 		// Attributes that describe the document rather than the object.
 		static readonly HashSet<string> DocumentAttributes = new HashSet<string> {
 			"id", "key", "customClass", "customModule", "customModuleProvider", "sceneMemberID", "userLabel",
-			"misplaced", "ambiguous", "placeholderIdentifier", "fixedFrame", "colorLabel",
+			"misplaced", "ambiguous", "placeholderIdentifier", "fixedFrame", "colorLabel", "tableViewCell",
 		};
 
 		static readonly Dictionary<Tuple<Type, Type, Type>, MethodInfo[]> ParseElementMethods = new Dictionary<Tuple<Type, Type, Type>, MethodInfo[]> ();
@@ -251,7 +251,7 @@ namespace MonoTouch.Design
 			if (!(watch ? WatchModelTypes : IosModelTypes).TryGetValue (name, out type)) {
 				if (watch)
 					type = typeof (ProxiedWKInterfaceView);
-				else if (result is UIView)
+				else if (result is UIView || (result == null && element.Parent != null && element.Parent.Name.LocalName == "subviews"))
 					type = typeof (ProxiedView);
 				else if (result is UIViewController)
 					type = typeof (ProxiedViewController);
@@ -550,6 +550,8 @@ namespace MonoTouch.Design
 		{
 			if (context.LocalName != "scenes" || context.AsXElement == null)
 				return false;
+			// a re-parse of the document replaces its scenes
+			sb.Scenes.Clear ();
 			sb.Scenes.AddRange (ParseChildren<Scene> (context));
 			return true;
 		}
@@ -558,6 +560,7 @@ namespace MonoTouch.Design
 		{
 			if (context.LocalName != "objects" || context.AsXElement == null)
 				return false;
+			xib.Objects.Clear ();
 			xib.Objects.AddRange (ParseChildren<ModelObject> (context));
 			return true;
 		}
@@ -655,6 +658,9 @@ namespace MonoTouch.Design
 				model.TabBarItem = ParseMemberObject<ProxiedBarItem> (context);
 			} else if (context.LocalName == "toolbarItems") {
 				model.ToolbarItems.AddRange (ParseChildren<ProxiedView> (context));
+				var controller = model.ProxiedObject as UIViewController;
+				if (controller != null)
+					controller.ToolbarItems = model.ToolbarItems.Select (i => i.ProxiedObject).OfType<UIBarButtonItem> ().ToArray ();
 			} else {
 				return false;
 			}
@@ -806,13 +812,17 @@ namespace MonoTouch.Design
 		}
 
 		/// <summary>
-		/// The subviews and constraints of a collection cell's content view become the cell's own.
+		/// The subviews and constraints of a collection cell's content view become the cell's own;
+		/// the content view's own attributes go to the native cell's content view.
 		/// </summary>
 		protected virtual bool ParseElement (ProxiedCollectionViewCell model, ParseContext context)
 		{
 			if (context.ElementKey != "contentView" || context.AsXElement == null)
 				return false;
-			var content = ParseMemberObject<ProxiedView> (context);
+			var cell = model.ProxiedObject as UICollectionViewCell;
+			var contentContext = new ParseContext (context, context.AsXElement);
+			ParseObject (contentContext, cell == null ? null : cell.ContentView, null);
+			var content = contentContext.ModelObject as ProxiedView;
 			if (content != null) {
 				AddSubviews (model, content.Subviews);
 				foreach (var constraint in content.Constraints)

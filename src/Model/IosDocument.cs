@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Xml.Linq;
 
 namespace MonoTouch.Design
 {
@@ -10,16 +9,13 @@ namespace MonoTouch.Design
 	/// </summary>
 	public class IosDocument : ModelObject
 	{
-		DeviceFamily? targetRuntime;
-
 		public new SizeClass CurrentSizeClass { get; set; }
 
 		/// <summary>
-		/// The device family given, else the one the targetRuntime attribute names.
+		/// The device family the targetRuntime attribute names.
 		/// </summary>
 		public DeviceFamily TargetRuntime {
-			get { return targetRuntime ?? (Element == null ? DeviceFamily.iPhone : ParseContext.ReadTargetRuntime (Element)); }
-			set { targetRuntime = value; }
+			get { return Element == null ? DeviceFamily.iPhone : ParseContext.ReadTargetRuntime (Element); }
 		}
 
 		public bool UseAutolayout {

@@ -71,6 +71,14 @@ namespace MonoTouch.Design
 		}
 
 		/// <summary>
+		/// The given models that are there, for Children.
+		/// </summary>
+		protected static IEnumerable<ModelObject> Present (params ModelObject[] models)
+		{
+			return models.Where (m => m != null);
+		}
+
+		/// <summary>
 		/// Whether the owner's variations leave this object installed in the current size class.
 		/// The "default" variation and those whose classes match the current one are read, the
 		/// most specific include or exclude of this id under the given mask winning.

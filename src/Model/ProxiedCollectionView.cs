@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 
 namespace MonoTouch.Design
@@ -16,6 +17,10 @@ namespace MonoTouch.Design
 		public ProxiedCollectionReusableView FooterView { get; set; }
 
 		public ProxiedView BackgroundView { get; set; }
+
+		public override IEnumerable<ModelObject> Children {
+			get { return base.Children.Concat (Present (HeaderView, FooterView, BackgroundView)); }
+		}
 	}
 
 	public class ProxiedCollectionReusableView : ProxiedView

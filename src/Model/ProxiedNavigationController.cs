@@ -19,7 +19,7 @@ namespace MonoTouch.Design
 		}
 
 		public override IEnumerable<ModelObject> Children {
-			get { return base.Children.Concat (new ModelObject[] { NavigationBar, Toolbar }.Where (m => m != null)); }
+			get { return base.Children.Concat (Present (NavigationBar, Toolbar)); }
 		}
 	}
 }

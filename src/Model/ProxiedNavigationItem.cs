@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace MonoTouch.Design
 {
@@ -15,6 +16,10 @@ namespace MonoTouch.Design
 		public List<ProxiedBarButtonItem> RightBarButtonItems { get; private set; }
 
 		public ProxiedView TitleView { get; set; }
+
+		public override IEnumerable<ModelObject> Children {
+			get { return base.Children.Concat (LeftBarButtonItems).Concat (RightBarButtonItems).Concat (Present (TitleView)).Distinct (); }
+		}
 
 		public override bool CanConstrain {
 			get { return false; }

@@ -8,7 +8,7 @@ namespace MonoTouch.Design
 		public ProxiedView TabBar { get; set; }
 
 		public override IEnumerable<ModelObject> Children {
-			get { return TabBar == null ? base.Children : base.Children.Concat (new [] { TabBar }); }
+			get { return base.Children.Concat (Present (TabBar)); }
 		}
 	}
 

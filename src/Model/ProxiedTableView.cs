@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace MonoTouch.Design
 {
 	public class ProxiedTableView : ProxiedView
@@ -12,5 +15,9 @@ namespace MonoTouch.Design
 		public ProxiedView TableHeaderView { get; set; }
 
 		public ProxiedView TableFooterView { get; set; }
+
+		public override IEnumerable<ModelObject> Children {
+			get { return base.Children.Concat (Present (TableHeaderView, TableFooterView)); }
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 
 namespace MonoTouch.Design
 {
@@ -54,10 +55,7 @@ namespace MonoTouch.Design
 		}
 
 		public override IEnumerable<ModelObject> Children {
-			get {
-				if (View != null)
-					yield return View;
-			}
+			get { return Present (View, NavigationItem, TabBarItem).Concat (ToolbarItems ?? Enumerable.Empty<ProxiedView> ()); }
 		}
 
 		SimulatedMetricsContainer GetMetrics ()

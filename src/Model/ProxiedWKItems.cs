@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace MonoTouch.Design
 {
 	public class ProxiedWKInterfaceGroup : ProxiedWKInterfaceView
@@ -13,7 +15,11 @@ namespace MonoTouch.Design
 	/// </summary>
 	public class ProxiedWKInterfaceTableRow : ProxiedWKInterfaceView
 	{
-		public ProxiedWKInterfaceGroup Group { get; set; }
+		// The group is the only subview, so that frames, preflight and rendering reach it.
+		public ProxiedWKInterfaceGroup Group {
+			get { return Subviews.OfType<ProxiedWKInterfaceGroup> ().FirstOrDefault (); }
+			set { SetSubviews (value == null ? new ProxiedView [0] : new ProxiedView [] { value }); }
+		}
 	}
 
 	/// <summary>
@@ -21,7 +27,11 @@ namespace MonoTouch.Design
 	/// </summary>
 	public class ProxiedWKInterfaceButton : ProxiedWKInterfaceView
 	{
-		public ProxiedWKInterfaceGroup Group { get; set; }
+		// The group is the only subview, so that frames, preflight and rendering reach it.
+		public ProxiedWKInterfaceGroup Group {
+			get { return Subviews.OfType<ProxiedWKInterfaceGroup> ().FirstOrDefault (); }
+			set { SetSubviews (value == null ? new ProxiedView [0] : new ProxiedView [] { value }); }
+		}
 	}
 
 	public class ProxiedWKInterfaceImage : ProxiedWKInterfaceView

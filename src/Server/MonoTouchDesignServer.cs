@@ -94,6 +94,7 @@ namespace MonoTouch.Design.Server {
 			var sizeClass = SizeClass.Any;
 			if (!string.IsNullOrEmpty (key) && !SizeClassExtensions.TryParseVariationKey (key, out sizeClass))
 				throw new ArgumentException (string.Format ("Unknown size class '{0}'", key));
+			session.SizeClass = sizeClass;
 			if (session.RootContext != null && session.RootContext.Storyboard != null)
 				session.RootContext.Storyboard.CurrentSizeClass = sizeClass;
 		}

@@ -217,6 +217,9 @@ namespace MonoTouch.Design.Server {
 			private set {imageResources = value;}
 		}
 
+		// The size class the designer shows; each document parsed for this session takes it.
+		public SizeClass SizeClass { get; set; }
+
 		public ParseContext RootContext {
 			get { return rootContext; }
 			private set { rootContext = value; }
@@ -453,6 +456,7 @@ namespace MonoTouch.Design.Server {
 			ctx.Controller = this;
 			ctx.CustomClassManager = CustomClassManager;
 			ctx.Window = ReusableWindow;
+			ctx.Storyboard.CurrentSizeClass = SizeClass;
 			return ctx;
 		}
 

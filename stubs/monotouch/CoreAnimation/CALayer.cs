@@ -28,12 +28,14 @@ namespace MonoTouch.CoreAnimation
 
 		public bool MasksToBounds { get; set; }
 
-		// Draws the layer's view and its subviews at the context's origin.
+		// Lays the layer's view out, then draws it and its subviews at the context's origin.
 		public void RenderInContext (CGContext ctx)
 		{
 			var view = WeakDelegate as UIView;
-			if (view != null)
-				UIView.DrawHierarchy (view, ctx);
+			if (view == null)
+				return;
+			view.LayoutIfNeeded ();
+			UIView.DrawHierarchy (view, ctx);
 		}
 	}
 }

@@ -34,6 +34,10 @@ namespace MonoTouch.UIKit
 			set { customView = value; }
 		}
 
+		public UIBarButtonSystemItem SystemItem {
+			get { return systemItem; }
+		}
+
 		public float Width { get; set; }
 
 		public UIBarButtonItemStyle Style { get; set; }

@@ -118,11 +118,14 @@ namespace MonoTouch.UIKit
 				if (view.Superview != container)
 					container.InsertSubview (view, 0);
 				view.Frame = new RectangleF (0, top, bounds.Width, Math.Max (0, bottom - top));
+				view.LayoutIfNeeded ();
 			}
 			if (navigationBar.Superview != container)
 				container.AddSubview (navigationBar);
 			if (toolbar.Superview != container)
 				container.AddSubview (toolbar);
+			navigationBar.LayoutIfNeeded ();
+			toolbar.LayoutIfNeeded ();
 		}
 	}
 }

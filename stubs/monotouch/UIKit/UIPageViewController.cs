@@ -71,6 +71,7 @@ namespace MonoTouch.UIKit
 					view.Frame = new RectangleF (0, i * bounds.Height / count, bounds.Width, bounds.Height / count);
 				else
 					view.Frame = new RectangleF (i * bounds.Width / count, 0, bounds.Width / count, bounds.Height);
+				view.LayoutIfNeeded ();
 			}
 		}
 	}

@@ -48,6 +48,7 @@ namespace MonoTouch.UIKit
 				if (master.View.Superview != container)
 					container.AddSubview (master.View);
 				master.View.Frame = new RectangleF (0, 0, masterWidth, bounds.Height);
+				master.View.LayoutIfNeeded ();
 			} else if (master.IsViewLoaded && master.View.Superview == container) {
 				master.View.RemoveFromSuperview ();
 			}
@@ -56,6 +57,7 @@ namespace MonoTouch.UIKit
 					container.AddSubview (detail.View);
 				var x = showMaster ? masterWidth + 1 : 0;
 				detail.View.Frame = new RectangleF (x, 0, bounds.Width - x, bounds.Height);
+				detail.View.LayoutIfNeeded ();
 			}
 		}
 	}

@@ -75,6 +75,7 @@ namespace MonoTouch.UIKit
 			tabBar.Frame = new RectangleF (0, bounds.Height - height, bounds.Width, height);
 			if (tabBar.Superview != container)
 				container.AddSubview (tabBar);
+			tabBar.LayoutIfNeeded ();
 			var selected = SelectedViewController;
 			foreach (var vc in ChildViewControllers) {
 				if (vc == selected || !vc.IsViewLoaded || vc.View.Superview != container)
@@ -86,6 +87,7 @@ namespace MonoTouch.UIKit
 				if (view.Superview != container)
 					container.InsertSubviewBelow (view, tabBar);
 				view.Frame = new RectangleF (0, 0, bounds.Width, Math.Max (0, bounds.Height - height));
+				view.LayoutIfNeeded ();
 			}
 		}
 	}

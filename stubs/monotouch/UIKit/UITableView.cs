@@ -50,6 +50,12 @@ namespace MonoTouch.UIKit
 			internal set { style = value; }
 		}
 
+		// Unset, a plain table is white and a grouped one has the group background, as in UIKit.
+		public override UIColor BackgroundColor {
+			get { return base.BackgroundColor ?? (style == UITableViewStyle.Grouped ? UIColor.GroupTableViewBackgroundColor : UIColor.White); }
+			set { base.BackgroundColor = value; }
+		}
+
 		public UITableViewSource Source {
 			get { return source; }
 			set {
@@ -165,6 +171,15 @@ namespace MonoTouch.UIKit
 					view.RemoveFromSuperview ();
 		}
 
+		// As in UIKit, the content size follows a change of the table header's or footer's height at once.
+		internal override void SubviewResized (UIView view, SizeF oldSize)
+		{
+			if (view != tableHeaderView && view != tableFooterView)
+				return;
+			ContentSize = new SizeF (ContentSize.Width, ContentSize.Height + view.Frame.Height - oldSize.Height);
+			SetNeedsLayout ();
+		}
+
 		UIView Show (UIView view, RectangleF frame)
 		{
 			if (view == null || frame.Height <= 0)
@@ -176,13 +191,16 @@ namespace MonoTouch.UIKit
 			return view;
 		}
 
-		static UITableViewHeaderFooterView TitleView (Dictionary<int, UITableViewHeaderFooterView> views, int section, string title)
+		// A plain table's title headers and footers are light grey, a grouped table's clear.
+		UITableViewHeaderFooterView TitleView (Dictionary<int, UITableViewHeaderFooterView> views, int section, string title)
 		{
 			if (title == null)
 				return null;
 			UITableViewHeaderFooterView view;
 			if (!views.TryGetValue (section, out view)) {
 				view = new UITableViewHeaderFooterView ();
+				if (style == UITableViewStyle.Plain)
+					view.BackgroundColor = UIToolbar.DefaultBarColor;
 				views [section] = view;
 			}
 			view.TextLabel.Text = title;

@@ -47,6 +47,12 @@ namespace MonoTouch.UIKit
 
 		public string ReuseIdentifier { get; private set; }
 
+		// Unset, a cell is white, as in UIKit since iOS 7.
+		public override UIColor BackgroundColor {
+			get { return base.BackgroundColor ?? UIColor.White; }
+			set { base.BackgroundColor = value; }
+		}
+
 		public UITableViewCellAccessory Accessory { get; set; }
 
 		public UITableViewCellAccessory EditingAccessory { get; set; }

@@ -10,9 +10,10 @@ namespace MonoTouch.UIKit
 {
 	public partial class UIView
 	{
-		// Draws the view's visible bounds stretched into rect of the current context.
+		// Lays the view out, as UIKit does before a snapshot, then draws its visible bounds stretched into rect of the current context.
 		public bool DrawViewHierarchy (RectangleF rect, bool afterScreenUpdates)
 		{
+			LayoutIfNeeded ();
 			var context = UIGraphics.GetCurrentContext ();
 			var bounds = Bounds;
 			if (context == null || bounds.Width <= 0 || bounds.Height <= 0)

@@ -56,8 +56,14 @@ namespace MonoTouch.UIKit
 						foreach (var view in subviews)
 							view.Autoresize (old, value.Size);
 					SetNeedsLayout ();
+					if (superview != null)
+						superview.SubviewResized (this, old);
 				}
 			}
+		}
+
+		internal virtual void SubviewResized (UIView view, SizeF oldSize)
+		{
 		}
 
 		public RectangleF Bounds {
@@ -145,6 +151,10 @@ namespace MonoTouch.UIKit
 
 		[Export ("userInteractionEnabled")]
 		public bool UserInteractionEnabled { get; set; }
+
+		public bool MultipleTouchEnabled { get; set; }
+
+		public bool ClearsContextBeforeDrawing { get; set; }
 
 		[Export ("tag")]
 		public int Tag { get; set; }

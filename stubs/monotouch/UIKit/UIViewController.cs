@@ -117,8 +117,12 @@ namespace MonoTouch.UIKit
 
 		internal virtual void ChildrenChanged ()
 		{
-			if (view != null)
-				view.SetNeedsLayout ();
+			if (view == null)
+				return;
+			view.SetNeedsLayout ();
+			var container = view as UILayoutContainerView;
+			if (container != null && container.Owner == this)
+				LayoutContainer (container);
 		}
 
 		// Lays out the views of a container controller; called by its container view's LayoutSubviews.
@@ -126,10 +130,14 @@ namespace MonoTouch.UIKit
 		{
 		}
 
+		// Under the legacy UI (the UIUseLegacyUI default) views are placed below the status bar, so no
+		// bar or guide inside them makes room for it.
 		internal static float StatusBarHeight {
 			get {
 				var app = UIApplication.SharedApplication;
-				return app == null ? 0 : app.StatusBarFrame.Height;
+				if (app == null || NSUserDefaults.StandardUserDefaults.BoolForKey ("UIUseLegacyUI"))
+					return 0;
+				return app.StatusBarFrame.Height;
 			}
 		}
 
@@ -218,7 +226,7 @@ namespace MonoTouch.UIKit
 		}
 	}
 
-	// The view of a container controller: it hands its layout to the controller.
+	// The view of a container controller: it hands its layout to the controller, at once when its size changes.
 	class UILayoutContainerView : UIView
 	{
 		internal UIViewController Owner;
@@ -229,6 +237,15 @@ namespace MonoTouch.UIKit
 
 		public UILayoutContainerView (IntPtr handle) : base (handle)
 		{
+		}
+
+		public override RectangleF Frame {
+			get { return base.Frame; }
+			set {
+				base.Frame = value;
+				if (Owner != null)
+					Owner.LayoutContainer (this);
+			}
 		}
 
 		public override void LayoutSubviews ()

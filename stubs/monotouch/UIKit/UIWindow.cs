@@ -41,6 +41,7 @@ namespace MonoTouch.UIKit
 				view.Frame = Bounds;
 				view.AutoresizingMask = UIViewAutoresizing.FlexibleWidth | UIViewAutoresizing.FlexibleHeight;
 				AddSubview (view);
+				view.LayoutIfNeeded ();
 			}
 		}
 
