@@ -31,11 +31,5 @@ namespace MonoTouch.Foundation
 			foreach (var item in registrationDictionary)
 				registered [item.Key] = item.Value;
 		}
-
-		public bool BoolForKey (string defaultName)
-		{
-			var number = registered [defaultName] as NSNumber;
-			return number != null && number.BoolValue;
-		}
 	}
 }

@@ -92,7 +92,7 @@ namespace MonoTouch.UIKit
 			View = new UILayoutContainerView { Owner = this, Frame = UIScreen.MainScreen.Bounds };
 		}
 
-		// The bar sits below the status bar, the toolbar at the bottom, and the top controller's view between them.
+		// The bar sits below the part of the status bar that covers the view, the toolbar at the bottom, and the top controller's view between them.
 		internal override void LayoutContainer (UIView container)
 		{
 			var bounds = container.Bounds;
@@ -100,7 +100,7 @@ namespace MonoTouch.UIKit
 			navigationBar.Hidden = navigationBarHidden;
 			toolbar.Hidden = toolbarHidden;
 			if (!navigationBarHidden) {
-				var y = StatusBarHeight;
+				var y = StatusBarCover (container);
 				var height = navigationBar.Frame.Height > 0 ? navigationBar.Frame.Height : 44;
 				navigationBar.Frame = new RectangleF (0, y, bounds.Width, height);
 				top = y + height;

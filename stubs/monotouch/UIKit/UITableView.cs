@@ -23,6 +23,7 @@ namespace MonoTouch.UIKit
 		float sectionHeaderHeight = 22;
 		float sectionFooterHeight = 22;
 		bool allowsSelection = true;
+		UITableViewCellSeparatorStyle separatorStyle = UITableViewCellSeparatorStyle.SingleLine;
 		readonly List<Section> sections = new List<Section> ();
 		readonly List<UIView> shownViews = new List<UIView> ();
 		readonly Dictionary<int, UITableViewHeaderFooterView> titleHeaders = new Dictionary<int, UITableViewHeaderFooterView> ();
@@ -81,7 +82,10 @@ namespace MonoTouch.UIKit
 
 		public float EstimatedRowHeight { get; set; }
 
-		public UITableViewCellSeparatorStyle SeparatorStyle { get; set; }
+		public UITableViewCellSeparatorStyle SeparatorStyle {
+			get { return separatorStyle; }
+			set { separatorStyle = value; }
+		}
 
 		public UIColor SeparatorColor { get; set; }
 

@@ -120,13 +120,16 @@ namespace MonoTouch.UIKit
 			}
 		}
 
-		// The content view leaves room for an accessory; the labels are placed as the style places them.
+		// The content view leaves room for an accessory and for the table's separator line (half a point);
+		// the labels are placed as the style places them.
 		public override void LayoutSubviews ()
 		{
 			base.LayoutSubviews ();
 			var bounds = Bounds;
 			var accessory = AccessoryView != null ? AccessoryView.Frame.Width + 15 : Accessory != UITableViewCellAccessory.None ? 33 : 0;
-			ContentView.Frame = new RectangleF (0, 0, Math.Max (0, bounds.Width - accessory), bounds.Height);
+			var table = Superview as UITableView;
+			var separator = table != null && table.SeparatorStyle != UITableViewCellSeparatorStyle.None ? 0.5f : 0;
+			ContentView.Frame = new RectangleF (0, 0, Math.Max (0, bounds.Width - accessory), Math.Max (0, bounds.Height - separator));
 			if (AccessoryView != null) {
 				if (AccessoryView.Superview != this)
 					AddSubview (AccessoryView);

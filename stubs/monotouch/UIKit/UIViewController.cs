@@ -130,15 +130,18 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		// Under the legacy UI (the UIUseLegacyUI default) views are placed below the status bar, so no
-		// bar or guide inside them makes room for it.
-		internal static float StatusBarHeight {
-			get {
-				var app = UIApplication.SharedApplication;
-				if (app == null || NSUserDefaults.StandardUserDefaults.BoolForKey ("UIUseLegacyUI"))
-					return 0;
-				return app.StatusBarFrame.Height;
-			}
+		// How much of a view the status bar covers: its height less how far down the window the view's
+		// top is (a view outside a window counts as at its top). Bars and guides make room for that much,
+		// as in UIKit, so a view placed below the status bar (the legacy UI) gets none.
+		internal static float StatusBarCover (UIView view)
+		{
+			var app = UIApplication.SharedApplication;
+			if (app == null)
+				return 0;
+			float top = 0;
+			for (var v = view; v != null && !(v is UIWindow); v = v.Superview)
+				top += v.Frame.Y;
+			return Math.Max (0, app.StatusBarFrame.Height - top);
 		}
 
 		T FindAncestor<T> () where T : UIViewController
@@ -221,7 +224,7 @@ namespace MonoTouch.UIKit
 				if (!Top)
 					return 0;
 				var nav = Controller.NavigationController;
-				return nav != null && !nav.NavigationBarHidden ? 0 : UIViewController.StatusBarHeight;
+				return nav != null && !nav.NavigationBarHidden ? 0 : UIViewController.StatusBarCover (Controller.View);
 			}
 		}
 	}
