@@ -91,6 +91,11 @@ namespace MonoTouch.Foundation
 			MainLoop.BeginInvoke (action);
 		}
 
+		~NSObject ()
+		{
+			Dispose (false);
+		}
+
 		public void Dispose ()
 		{
 			Dispose (true);

@@ -15,8 +15,10 @@ namespace MonoTouch.ObjCRuntime
 		{
 			thread = Thread.CurrentThread;
 			queue = new BlockingCollection<Action> ();
-			foreach (var action in queue.GetConsumingEnumerable ())
+			foreach (var action in queue.GetConsumingEnumerable ()) {
 				action ();
+				Runtime.DrainPool ();
+			}
 		}
 
 		// Waits for the action; its exception is rethrown to the caller.

@@ -16,10 +16,14 @@ namespace MonoTouch.ObjCRuntime
 		static long lastHandle = 0x10000000;
 		static Dictionary<string, IntPtr> selectors = new Dictionary<string, IntPtr> ();
 		static Dictionary<IntPtr, string> selectorNames = new Dictionary<IntPtr, string> ();
-		static Dictionary<IntPtr, NSObject> objects = new Dictionary<IntPtr, NSObject> ();
+		// The runtime holds objects weakly, as a binding does: an object lives while managed code or another
+		// object refers to it. Objects made or handed out during a turn of the main loop are kept until the
+		// turn ends, as an autorelease pool keeps them, so a handle passed along is not collected under it.
+		static Dictionary<IntPtr, WeakReference<NSObject>> objects = new Dictionary<IntPtr, WeakReference<NSObject>> ();
+		static HashSet<object> pool = new HashSet<object> (ReferenceEqualityComparer.Instance);
 		static Dictionary<IntPtr, NativeClass> objectClasses = new Dictionary<IntPtr, NativeClass> ();
 		static Dictionary<IntPtr, long> pendingButtonTypes = new Dictionary<IntPtr, long> ();
-		static Dictionary<IntPtr, Dictionary<IntPtr, IntPtr>> associated = new Dictionary<IntPtr, Dictionary<IntPtr, IntPtr>> ();
+		static Dictionary<IntPtr, Dictionary<IntPtr, NSObject>> associated = new Dictionary<IntPtr, Dictionary<IntPtr, NSObject>> ();
 
 		[ThreadStatic]
 		static ExceptionDispatchInfo pendingException;
@@ -63,9 +67,14 @@ namespace MonoTouch.ObjCRuntime
 				return null;
 			NativeClass cls;
 			lock (Lock) {
+				WeakReference<NSObject> entry;
 				NSObject obj;
-				if (objects.TryGetValue (handle, out obj))
+				if (objects.TryGetValue (handle, out entry)) {
+					// a collected object's handle answers nothing until its finalizer drops it
+					if (entry.TryGetTarget (out obj))
+						pool.Add (obj);
 					return obj;
+				}
 				if (!objectClasses.TryGetValue (handle, out cls))
 					return null;
 			}
@@ -89,7 +98,8 @@ namespace MonoTouch.ObjCRuntime
 					handle = NewHandle ();
 				if (!objectClasses.ContainsKey (handle))
 					objectClasses [handle] = NativeClass.ForType (obj.GetType ());
-				objects [handle] = obj;
+				objects [handle] = new WeakReference<NSObject> (obj);
+				pool.Add (obj);
 				hasButtonType = pendingButtonTypes.TryGetValue (handle, out buttonType);
 				pendingButtonTypes.Remove (handle);
 			}
@@ -108,6 +118,13 @@ namespace MonoTouch.ObjCRuntime
 				objectClasses.Remove (handle);
 				associated.Remove (handle);
 			}
+		}
+
+		// The end of a main-loop turn: what it made or handed out lives on only if something refers to it.
+		internal static void DrainPool ()
+		{
+			lock (Lock)
+				pool.Clear ();
 		}
 
 		internal static IntPtr Alloc (NativeClass cls)
@@ -136,25 +153,28 @@ namespace MonoTouch.ObjCRuntime
 		internal static void SetAssociatedObject (IntPtr obj, IntPtr key, IntPtr value)
 		{
 			lock (Lock) {
-				Dictionary<IntPtr, IntPtr> values;
+				Dictionary<IntPtr, NSObject> values;
 				if (!associated.TryGetValue (obj, out values)) {
-					values = new Dictionary<IntPtr, IntPtr> ();
+					values = new Dictionary<IntPtr, NSObject> ();
 					associated [obj] = values;
 				}
-				if (value == IntPtr.Zero)
-					values.Remove (key);
+				// the object retains what is associated with it
+				WeakReference<NSObject> entry;
+				NSObject target;
+				if (value != IntPtr.Zero && objects.TryGetValue (value, out entry) && entry.TryGetTarget (out target))
+					values [key] = target;
 				else
-					values [key] = value;
+					values.Remove (key);
 			}
 		}
 
 		internal static IntPtr GetAssociatedObject (IntPtr obj, IntPtr key)
 		{
 			lock (Lock) {
-				Dictionary<IntPtr, IntPtr> values;
-				IntPtr value;
+				Dictionary<IntPtr, NSObject> values;
+				NSObject value;
 				if (associated.TryGetValue (obj, out values) && values.TryGetValue (key, out value))
-					return value;
+					return value.Handle;
 				return IntPtr.Zero;
 			}
 		}
