@@ -1,23 +1,14 @@
-using System;
 using MonoTouch.UIKit;
 
 namespace MonoTouch.Design
 {
 	/// <summary>
-	/// Made in place of a plain UIStackView, so that the designer can tell it stands for one.
+	/// Made in place of a plain UIStackView.
 	/// </summary>
-	public class DesignerStackView : UIStackView, IPlaceholder
+	public class DesignerStackView : UIStackView
 	{
 		public DesignerStackView ()
 		{
-		}
-
-		public Type ActualType {
-			get { return typeof (UIStackView); }
-		}
-
-		public object ActualObject {
-			get { return this; }
 		}
 	}
 }

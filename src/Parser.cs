@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Xml.Linq;
 using MonoTouch.UIKit;
 using Xamarin.Designer;
+using Xamarin.Designer.MobileDevice;
 
 namespace MonoTouch.Design
 {
@@ -163,16 +164,7 @@ namespace MonoTouch.Design
 			object result;
 			if (ParseFromXml (context, out result))
 				return result;
-			return ParseObject (context, null, null);
-		}
-
-		/// <summary>
-		/// Parses an element onto a native object that already exists; the model made for it, with
-		/// the given error, is left in context.ModelObject.
-		/// </summary>
-		public object ParseCore (ParseContext context, object nativeObject, ProxiedException error)
-		{
-			return ParseObject (context, nativeObject, error);
+			return ParseCore (context, null, null);
 		}
 
 		internal static IosDocument CreateDocument (XElement document)
@@ -183,7 +175,11 @@ namespace MonoTouch.Design
 			return model;
 		}
 
-		object ParseObject (ParseContext context, object result, ProxiedException error)
+		/// <summary>
+		/// Parses an element onto a native object that already exists (null: one is made); the
+		/// model made for it, with the given error, is left in context.ModelObject.
+		/// </summary>
+		public object ParseCore (ParseContext context, object result, ProxiedException error)
 		{
 			var element = context.AsXElement;
 			if (result == null) {
@@ -347,7 +343,7 @@ namespace MonoTouch.Design
 			if (!SizeClassExtensions.TryParseVariationKey (context.ElementKey, out sizeClass) || !sizeClass.AppliesTo (current))
 				return;
 			foreach (var child in context.AsXElement.Elements ().Where (e => e.Name.LocalName != "mask").ToArray ())
-				ParseMember (new ParseContext (context, child, context.ParentModel), model, result);
+				ParseMember (MemberContext (context, child), model, result);
 		}
 
 		bool InvokeParseElement (ParseContext context, ModelObject model, object result)
@@ -388,20 +384,12 @@ namespace MonoTouch.Design
 
 		static MethodInfo[] SortBySpecificity (IEnumerable<MethodInfo> methods)
 		{
-			return methods.OrderByDescending (m => Depth (FirstParameter (m))).ToArray ();
+			return methods.OrderByDescending (m => MethodLookup.Depth (FirstParameter (m))).ToArray ();
 		}
 
 		static Type FirstParameter (MethodInfo method)
 		{
 			return method.GetParameters () [0].ParameterType;
-		}
-
-		static int Depth (Type type)
-		{
-			int depth = 0;
-			for (var t = type.BaseType; t != null; t = t.BaseType)
-				depth++;
-			return depth;
 		}
 
 		/// <summary>
@@ -821,7 +809,7 @@ namespace MonoTouch.Design
 				return false;
 			var cell = model.ProxiedObject as UICollectionViewCell;
 			var contentContext = new ParseContext (context, context.AsXElement);
-			ParseObject (contentContext, cell == null ? null : cell.ContentView, null);
+			ParseCore (contentContext, cell == null ? null : cell.ContentView, null);
 			var content = contentContext.ModelObject as ProxiedView;
 			if (content != null) {
 				AddSubviews (model, content.Subviews);

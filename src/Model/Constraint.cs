@@ -91,11 +91,6 @@ namespace MonoTouch.Design
 			return id != null && (FirstItem == id || SecondItem == id);
 		}
 
-		string Attribute (string name)
-		{
-			return Element == null ? null : (string)Element.Attribute (name);
-		}
-
 		static T ParseEnum<T> (string text, T defaultValue) where T : struct
 		{
 			T value;

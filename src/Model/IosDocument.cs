@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Xamarin.Interface.ViewHierarchy;
 
 namespace MonoTouch.Design
 {
@@ -41,7 +42,7 @@ namespace MonoTouch.Design
 		/// </summary>
 		public ModelObject FindById (string id)
 		{
-			return id == null ? null : Descendants (this).FirstOrDefault (m => m.Id == id);
+			return id == null ? null : this.WalkChildren ().FirstOrDefault (m => m.Id == id);
 		}
 
 		/// <summary>
@@ -66,7 +67,7 @@ namespace MonoTouch.Design
 				FillFromContainers (metrics, controller, new HashSet<ModelObject> ());
 			metrics.FillFrom (DefaultSimulatedMetrics);
 			if (controller != null && !metrics.StatusBarSet && TargetRuntime != DeviceFamily.WatchOS)
-				metrics.FillFrom (new SimulatedMetricsContainer { StatusBar = new SimulatedStatusBarMetrics () });
+				metrics.StatusBar = new SimulatedStatusBarMetrics ();
 			return metrics;
 		}
 
@@ -74,7 +75,7 @@ namespace MonoTouch.Design
 		{
 			if (!seen.Add (controller) || controller.Id == null)
 				return;
-			var sources = Descendants (this).OfType<ProxiedViewController> ().ToArray ();
+			var sources = this.WalkChildren ().OfType<ProxiedViewController> ().ToArray ();
 			foreach (var source in sources) {
 				foreach (var segue in source.Segues.Where (s => s.Destination == controller.Id)) {
 					var implied = new SimulatedMetricsContainer ();
@@ -90,15 +91,6 @@ namespace MonoTouch.Design
 					metrics.FillFrom (implied);
 					FillFromContainers (metrics, source, seen);
 				}
-			}
-		}
-
-		static IEnumerable<ModelObject> Descendants (ModelObject model)
-		{
-			foreach (var child in model.Children.Where (c => c != null)) {
-				yield return child;
-				foreach (var d in Descendants (child))
-					yield return d;
 			}
 		}
 	}

@@ -7,7 +7,7 @@ namespace MonoTouch.Design
 	public class LayoutGuide : ProxiedUiKitObject
 	{
 		public string Type {
-			get { return Element == null ? null : (string)Element.Attribute ("type"); }
+			get { return Attribute ("type"); }
 		}
 
 		public float Length { get; set; }

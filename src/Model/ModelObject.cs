@@ -18,14 +18,20 @@ namespace MonoTouch.Design
 		/// </summary>
 		public string Id {
 			get {
-				if (id != null || Element == null)
-					return id;
-				return (string)Element.Attribute ("id") ?? (string)Element.Attribute ("sceneID");
+				return id ?? Attribute ("id") ?? Attribute ("sceneID");
 			}
 			set { id = value; }
 		}
 
 		public XElement Element { get; set; }
+
+		/// <summary>
+		/// The element's attribute of that name, or null.
+		/// </summary>
+		protected string Attribute (string name)
+		{
+			return Element == null ? null : (string)Element.Attribute (name);
+		}
 
 		public ModelObject Parent { get; set; }
 

@@ -6,11 +6,11 @@ namespace MonoTouch.Design
 	public class Outlet : ModelObject
 	{
 		public string Property {
-			get { return Element == null ? null : (string)Element.Attribute ("property"); }
+			get { return Attribute ("property"); }
 		}
 
 		public string Destination {
-			get { return Element == null ? null : (string)Element.Attribute ("destination"); }
+			get { return Attribute ("destination"); }
 		}
 	}
 }

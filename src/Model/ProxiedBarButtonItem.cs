@@ -7,7 +7,7 @@ namespace MonoTouch.Design
 		/// </summary>
 		public float? Width {
 			get {
-				var width = Element == null ? null : (string)Element.Attribute ("width");
+				var width = Attribute ("width");
 				return width == null ? (float?)null : width.ToDesignerFloat ();
 			}
 		}

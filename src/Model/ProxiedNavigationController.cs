@@ -15,7 +15,7 @@ namespace MonoTouch.Design
 		/// The toolbar shows only when the document says toolbarHidden="NO".
 		/// </summary>
 		public bool ToolbarHidden {
-			get { return Element == null || (string)Element.Attribute ("toolbarHidden") != "NO"; }
+			get { return Attribute ("toolbarHidden") != "NO"; }
 		}
 
 		public override IEnumerable<ModelObject> Children {

@@ -9,7 +9,7 @@ namespace MonoTouch.Design
 		/// True unless the table shows static content (dataMode="static").
 		/// </summary>
 		public bool IsPrototype {
-			get { return Element == null || (string)Element.Attribute ("dataMode") != "static"; }
+			get { return Attribute ("dataMode") != "static"; }
 		}
 
 		public ProxiedView TableHeaderView { get; set; }

@@ -7,7 +7,7 @@ namespace MonoTouch.Design
 		/// </summary>
 		public float RowHeight {
 			get {
-				var height = Element == null ? null : (string)Element.Attribute ("rowHeight");
+				var height = Attribute ("rowHeight");
 				return height == null ? -1 : height.ToDesignerFloat ();
 			}
 		}

@@ -5,16 +5,12 @@ namespace MonoTouch.Design
 	/// </summary>
 	public class ProxiedTableViewSection : ProxiedView
 	{
-		string headerTitle, footerTitle;
-
 		public string HeaderTitle {
-			get { return headerTitle ?? (Element == null ? null : (string)Element.Attribute ("headerTitle")); }
-			set { headerTitle = value; }
+			get { return Attribute ("headerTitle"); }
 		}
 
 		public string FooterTitle {
-			get { return footerTitle ?? (Element == null ? null : (string)Element.Attribute ("footerTitle")); }
-			set { footerTitle = value; }
+			get { return Attribute ("footerTitle"); }
 		}
 
 		/// <summary>

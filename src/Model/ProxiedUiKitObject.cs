@@ -23,7 +23,7 @@ namespace MonoTouch.Design
 		public List<Outlet> Outlets { get; private set; }
 
 		public string CustomClass {
-			get { return Element == null ? null : (string)Element.Attribute ("customClass"); }
+			get { return Attribute ("customClass"); }
 		}
 
 		/// <summary>
@@ -52,11 +52,11 @@ namespace MonoTouch.Design
 		}
 
 		public bool IsWatchKitStoryboard {
-			get { return Document != null && TargetRuntime == DeviceFamily.WatchOS; }
+			get { return TargetRuntime == DeviceFamily.WatchOS; }
 		}
 
 		public bool IsTVStoryboard {
-			get { return Document != null && TargetRuntime == DeviceFamily.AppleTV; }
+			get { return TargetRuntime == DeviceFamily.AppleTV; }
 		}
 
 		/// <summary>
@@ -85,7 +85,7 @@ namespace MonoTouch.Design
 		/// </summary>
 		public void IfHasProperty (string name, Action<XElement> action)
 		{
-			var child = Element == null ? null : Element.Elements ().FirstOrDefault (e => (string)e.Attribute ("key") == name);
+			var child = Element == null ? null : Element.ElementByKey (name);
 			if (child != null)
 				action (child);
 		}

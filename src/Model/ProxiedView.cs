@@ -12,18 +12,14 @@ namespace MonoTouch.Design
 	/// </summary>
 	public class ProxiedView : ProxiedUiKitObject
 	{
-		ProxiedView[] subviews = new ProxiedView [0];
-
 		public ProxiedView ()
 		{
+			Subviews = new ProxiedView [0];
 			Constraints = new List<Constraint> ();
 			PlaceholderIntrinsicSize = new SizeF (-1, -1);
 		}
 
-		public ProxiedView[] Subviews {
-			get { return subviews; }
-			set { subviews = value ?? new ProxiedView [0]; }
-		}
+		public ProxiedView[] Subviews { get; private set; }
 
 		/// <summary>
 		/// Replaces the subviews, which become owned by this view.
@@ -87,7 +83,7 @@ namespace MonoTouch.Design
 		/// </summary>
 		public bool TranslatesAutoresizingMaskIntoConstraints {
 			get {
-				var value = Element == null ? null : (string)Element.Attribute ("translatesAutoresizingMaskIntoConstraints");
+				var value = Attribute ("translatesAutoresizingMaskIntoConstraints");
 				if (value != null)
 					return value == "YES";
 				var doc = Document;
@@ -182,7 +178,7 @@ namespace MonoTouch.Design
 					Element.Add (target);
 				}
 			}
-			var rect = target.Elements ("rect").FirstOrDefault (e => (string)e.Attribute ("key") == "frame");
+			var rect = target.ElementByKey ("frame");
 			if (rect == null) {
 				rect = new XElement ("rect", new XAttribute ("key", "frame"));
 				target.AddFirst (rect);

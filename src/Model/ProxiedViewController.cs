@@ -21,7 +21,7 @@ namespace MonoTouch.Design
 
 		public ProxiedBarItem TabBarItem { get; set; }
 
-		public ToolbarItems ToolbarItems { get; set; }
+		public ToolbarItems ToolbarItems { get; private set; }
 
 		public LayoutGuides LayoutGuides { get; set; }
 
@@ -55,7 +55,7 @@ namespace MonoTouch.Design
 		}
 
 		public override IEnumerable<ModelObject> Children {
-			get { return Present (View, NavigationItem, TabBarItem).Concat (ToolbarItems ?? Enumerable.Empty<ProxiedView> ()); }
+			get { return Present (View, NavigationItem, TabBarItem).Concat (ToolbarItems); }
 		}
 
 		SimulatedMetricsContainer GetMetrics ()

@@ -6,11 +6,11 @@ namespace MonoTouch.Design
 	public class Segment : ProxiedView
 	{
 		public string Title {
-			get { return Element == null ? null : (string)Element.Attribute ("title"); }
+			get { return Attribute ("title"); }
 		}
 
 		public string Image {
-			get { return Element == null ? null : (string)Element.Attribute ("image"); }
+			get { return Attribute ("image"); }
 		}
 
 		public override bool CanConstrain {

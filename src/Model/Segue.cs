@@ -29,10 +29,5 @@ namespace MonoTouch.Design
 				}
 			}
 		}
-
-		string Attribute (string name)
-		{
-			return Element == null ? null : (string)Element.Attribute (name);
-		}
 	}
 }

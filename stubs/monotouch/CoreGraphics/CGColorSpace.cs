@@ -1,5 +1,4 @@
 // Stand-in for the iOS CoreGraphics binding: CGColorSpace, naming the colour model of a CGColor.
-using System;
 
 namespace MonoTouch.CoreGraphics
 {

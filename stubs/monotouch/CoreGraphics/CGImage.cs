@@ -1,5 +1,4 @@
 // Stand-in for the iOS CoreGraphics binding: CGImage, the pixels of a UIImage.
-using System;
 using SkiaSharp;
 
 namespace MonoTouch.CoreGraphics

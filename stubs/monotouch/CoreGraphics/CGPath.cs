@@ -1,5 +1,4 @@
 // Stand-in for the iOS CoreGraphics binding: CGPath over a SkiaSharp path.
-using System;
 using System.Drawing;
 using SkiaSharp;
 

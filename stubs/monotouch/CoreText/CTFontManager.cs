@@ -1,5 +1,4 @@
 // Stand-in for the iOS CoreText binding: CTFontManager, registering font files with UIFont.
-using System;
 using MonoTouch.CoreGraphics;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;

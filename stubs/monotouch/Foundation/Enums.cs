@@ -1,5 +1,4 @@
 // Stand-in for the iOS binding's Foundation enums, with Foundation's values.
-using System;
 
 namespace MonoTouch.Foundation
 {

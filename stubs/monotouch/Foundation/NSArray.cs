@@ -1,7 +1,6 @@
 // Stand-in for the iOS binding's Foundation.NSArray.
 using System;
 using System.Collections.Generic;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {

@@ -1,7 +1,6 @@
 // Stand-in for the iOS binding's Foundation.NSAttributedString: text with the attributes of each run.
 using System;
 using System.Collections.Generic;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {
@@ -21,14 +20,6 @@ namespace MonoTouch.Foundation
 		public NSAttributedString (string str, NSDictionary attributes)
 		{
 			runs.Add (new KeyValuePair<string, NSDictionary> (str, attributes));
-		}
-
-		public string Value {
-			get { return string.Concat (runs.ConvertAll (r => r.Key)); }
-		}
-
-		public int Length {
-			get { return Value.Length; }
 		}
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for the iOS binding's Foundation.NSAutoreleasePool (objects here are kept by the managed runtime, so it holds nothing).
 using System;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {

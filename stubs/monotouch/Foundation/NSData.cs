@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {

@@ -1,6 +1,5 @@
 // Stand-in for the iOS binding's Foundation.NSDate: seconds since 2001-01-01 UTC.
 using System;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {
@@ -39,10 +38,6 @@ namespace MonoTouch.Foundation
 
 		public NSObject [] Keys {
 			get { return keys.ToArray (); }
-		}
-
-		public NSObject [] Values {
-			get { return keys.ConvertAll (k => values [k]).ToArray (); }
 		}
 
 		// The setter stores, also when called through this type on an NSMutableDictionary.

@@ -1,6 +1,5 @@
 // Stand-in for the iOS binding's Foundation.NSError.
 using System;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {

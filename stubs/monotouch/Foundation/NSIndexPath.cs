@@ -1,6 +1,5 @@
 // Stand-in for the iOS binding's Foundation.NSIndexPath (UIKit's section/row and section/item form).
 using System;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {

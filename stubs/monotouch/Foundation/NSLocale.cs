@@ -1,7 +1,6 @@
 // Stand-in for the iOS binding's Foundation.NSLocale, over .NET's cultures (identifiers use '_', as Foundation's do).
 using System;
 using System.Globalization;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {

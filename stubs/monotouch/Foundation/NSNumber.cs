@@ -1,7 +1,6 @@
 // Stand-in for the iOS binding's Foundation.NSNumber: a boxed number or boolean.
 using System;
 using System.Globalization;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {
@@ -18,20 +17,8 @@ namespace MonoTouch.Foundation
 		{
 		}
 
-		public bool BoolValue {
-			get { return value != 0; }
-		}
-
-		public int Int32Value {
-			get { return (int) value; }
-		}
-
 		public float FloatValue {
 			get { return (float) value; }
-		}
-
-		public double DoubleValue {
-			get { return value; }
 		}
 
 		public override string Description {

@@ -86,11 +86,6 @@ namespace MonoTouch.Foundation
 			MainLoop.Invoke (action);
 		}
 
-		public void BeginInvokeOnMainThread (Action action)
-		{
-			MainLoop.BeginInvoke (action);
-		}
-
 		~NSObject ()
 		{
 			Dispose (false);

@@ -1,6 +1,5 @@
 // Stand-in for the iOS binding's Foundation.NSString: an immutable string object with value equality.
 using System;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {
@@ -22,11 +21,6 @@ namespace MonoTouch.Foundation
 			if (str == null)
 				throw new ArgumentNullException ("str");
 			value = str;
-		}
-
-		[Export ("length")]
-		public int Length {
-			get { return value.Length; }
 		}
 
 		public override string Description {

@@ -1,15 +1,11 @@
-// Stand-in for the iOS binding's Foundation.NSTimeZone: a named time zone with its (TZif) data.
+// Stand-in for the iOS binding's Foundation.NSTimeZone: the object a document's time zone becomes (nothing reads it).
 using System;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {
 	[Register ("NSTimeZone")]
 	public class NSTimeZone : NSObject
 	{
-		string name = TimeZoneInfo.Local.Id;
-		NSData data;
-
 		public NSTimeZone ()
 		{
 		}
@@ -20,12 +16,6 @@ namespace MonoTouch.Foundation
 
 		public NSTimeZone (string name, NSData data)
 		{
-			this.name = name;
-			this.data = data;
-		}
-
-		public string Name {
-			get { return name; }
 		}
 	}
 }

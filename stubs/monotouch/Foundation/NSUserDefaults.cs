@@ -1,6 +1,5 @@
 // Stand-in for the iOS binding's Foundation.NSUserDefaults: the process's registered defaults.
 using System;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {

@@ -1,7 +1,6 @@
 // Stand-in for the iOS binding's Foundation.NSValue: boxes a size or a non-retained object reference.
 using System;
 using System.Drawing;
-using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.Foundation
 {

@@ -1,7 +1,5 @@
 // Stand-in for the iOS GLKit binding: the OpenGL view and controller (the designer shows placeholders for them) and their drawable formats.
 using System;
-using System.Drawing;
-using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 
 namespace MonoTouch.GLKit
@@ -15,16 +13,6 @@ namespace MonoTouch.GLKit
 		public GLKView (IntPtr handle) : base (handle)
 		{
 		}
-
-		public GLKView (RectangleF frame) : base (frame)
-		{
-		}
-
-		public GLKViewDrawableDepthFormat DrawableDepthFormat { get; set; }
-
-		public GLKViewDrawableMultisample DrawableMultisample { get; set; }
-
-		public GLKViewDrawableStencilFormat DrawableStencilFormat { get; set; }
 	}
 
 	public class GLKViewController : UIViewController

@@ -1,6 +1,5 @@
 // Stand-in for the iOS MapKit binding: the map view, which the designer shows as a placeholder.
 using System;
-using System.Drawing;
 using MonoTouch.UIKit;
 
 namespace MonoTouch.MapKit
@@ -12,10 +11,6 @@ namespace MonoTouch.MapKit
 		}
 
 		public MKMapView (IntPtr handle) : base (handle)
-		{
-		}
-
-		public MKMapView (RectangleF frame) : base (frame)
 		{
 		}
 	}

@@ -45,21 +45,5 @@ namespace MonoTouch.ObjCRuntime
 			if (error != null)
 				error.Throw ();
 		}
-
-		public static void BeginInvoke (Action action)
-		{
-			var q = queue;
-			if (q == null) {
-				action ();
-				return;
-			}
-			q.Add (() => {
-				try {
-					action ();
-				} catch (Exception e) {
-					Console.Error.WriteLine (e);
-				}
-			});
-		}
 	}
 }

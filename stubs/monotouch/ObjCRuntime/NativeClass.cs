@@ -113,14 +113,6 @@ namespace MonoTouch.ObjCRuntime
 			}
 		}
 
-		public bool IsSubclassOf (NativeClass other)
-		{
-			for (var cls = this; cls != null; cls = cls.Super)
-				if (cls == other)
-					return true;
-			return false;
-		}
-
 		public NativeMethod FindInstanceMethod (IntPtr sel)
 		{
 			for (var cls = this; cls != null; cls = cls.Super) {
@@ -209,7 +201,7 @@ namespace MonoTouch.ObjCRuntime
 		public void Add (string selector, MethodInfo member, bool classSide)
 		{
 			var sel = Runtime.GetSelector (selector);
-			(classSide ? classMethods : instanceMethods) [sel] = new NativeMethod (this, sel, member);
+			(classSide ? classMethods : instanceMethods) [sel] = new NativeMethod (member);
 		}
 	}
 }

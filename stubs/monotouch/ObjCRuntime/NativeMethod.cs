@@ -16,16 +16,12 @@ namespace MonoTouch.ObjCRuntime
 		static Dictionary<MethodInfo, Invoker> invokers = new Dictionary<MethodInfo, Invoker> ();
 
 		public readonly IntPtr Handle;
-		public readonly NativeClass Class;
-		public readonly IntPtr Selector;
 		public readonly MethodInfo Member;
 		// IntPtr.Zero while the method still has its own member as implementation and nobody asked for a pointer.
 		public IntPtr Imp;
 
-		public NativeMethod (NativeClass cls, IntPtr sel, MethodInfo member)
+		public NativeMethod (MethodInfo member)
 		{
-			Class = cls;
-			Selector = sel;
 			Member = member;
 			Handle = Runtime.NewHandle ();
 			lock (Runtime.Lock)

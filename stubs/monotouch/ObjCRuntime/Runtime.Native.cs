@@ -149,16 +149,11 @@ namespace MonoTouch.ObjCRuntime
 			return GetAssociatedObject (obj, key);
 		}
 
+		// _UICreateScreenUIImage: there is no screen image (zero).
 		[UnmanagedCallersOnly]
 		static IntPtr CreateScreenImage ()
 		{
-			try {
-				var handler = CreateScreenImageHandler;
-				return handler == null ? IntPtr.Zero : handler ();
-			} catch (Exception e) {
-				Console.Error.WriteLine (e);
-				return IntPtr.Zero;
-			}
+			return IntPtr.Zero;
 		}
 
 		[UnmanagedCallersOnly]

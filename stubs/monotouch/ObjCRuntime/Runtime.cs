@@ -31,9 +31,6 @@ namespace MonoTouch.ObjCRuntime
 		// The watch host: answers SPGenerateViewHierarchyFromPlist (plist, fileName, unknown1, rootViewControllerId, unknown2, deviceVariant).
 		public static Func<IntPtr, IntPtr, IntPtr, IntPtr, IntPtr, long, IntPtr> SPGenerateViewHierarchyFromPlistHandler;
 
-		// Answers _UICreateScreenUIImage; without one there is no screen image (zero).
-		public static Func<IntPtr> CreateScreenImageHandler;
-
 		internal static IntPtr NewHandle ()
 		{
 			return new IntPtr (Interlocked.Add (ref lastHandle, 16));

@@ -1,6 +1,5 @@
 // Stand-in for the iOS SceneKit binding: the scene view, which the designer replaces with a placeholder.
 using System;
-using System.Drawing;
 using MonoTouch.UIKit;
 
 namespace MonoTouch.SceneKit
@@ -12,10 +11,6 @@ namespace MonoTouch.SceneKit
 		}
 
 		public SCNView (IntPtr handle) : base (handle)
-		{
-		}
-
-		public SCNView (RectangleF frame) : base (frame)
 		{
 		}
 	}

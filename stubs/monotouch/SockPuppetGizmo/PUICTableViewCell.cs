@@ -1,6 +1,5 @@
 // Stand-in for the watch simulator's PepperUICore table cell (PUICTableViewCell): a plain view holding one table row.
 using System;
-using System.Drawing;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 

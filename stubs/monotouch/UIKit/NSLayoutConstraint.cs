@@ -62,22 +62,12 @@ namespace MonoTouch.UIKit
 			get { return secondAttribute; }
 		}
 
-		public NSLayoutRelation Relation {
-			get { return relation; }
-		}
-
-		public float Multiplier {
-			get { return multiplier; }
-		}
-
 		public float Constant { get; set; }
 
 		public float Priority {
 			get { return priority; }
 			set { priority = value; }
 		}
-
-		public string Identifier { get; set; }
 
 		// Active while installed on a view and not broken by a conflict; activating installs it on the
 		// nearest common ancestor of its items.

@@ -15,11 +15,7 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UITextAlignment Alignment { get; set; }
-
 		public UILineBreakMode LineBreakMode { get; set; }
-
-		public float LineSpacing { get; set; }
 
 		public NSTextTab [] TabStops { get; set; }
 	}
@@ -70,8 +66,6 @@ namespace MonoTouch.UIKit
 		}
 
 		public SizeF ShadowOffset { get; set; }
-
-		public float ShadowBlurRadius { get; set; }
 
 		public UIColor ShadowColor { get; set; }
 	}

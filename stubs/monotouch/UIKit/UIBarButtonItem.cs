@@ -1,7 +1,5 @@
 // Stand-in for the iOS UIKit binding: UIBarButtonItem, a toolbar or navigation bar item.
 using System;
-using System.Drawing;
-using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
@@ -34,15 +32,9 @@ namespace MonoTouch.UIKit
 			set { customView = value; }
 		}
 
-		public UIBarButtonSystemItem SystemItem {
-			get { return systemItem; }
-		}
-
 		public float Width { get; set; }
 
 		public UIBarButtonItemStyle Style { get; set; }
-
-		public UIColor TintColor { get; set; }
 
 		internal bool IsFlexibleSpace {
 			get { return isSystemItem && systemItem == UIBarButtonSystemItem.FlexibleSpace; }

@@ -8,7 +8,6 @@ namespace MonoTouch.UIKit
 	public class UIBarItem : NSObject
 	{
 		string title;
-		bool enabled = true;
 		UIView itemView;
 
 		public UIBarItem ()
@@ -27,13 +26,6 @@ namespace MonoTouch.UIKit
 				if (label != null)
 					label.Text = value;
 			}
-		}
-
-		public UIImage Image { get; set; }
-
-		public bool Enabled {
-			get { return enabled; }
-			set { enabled = value; }
 		}
 
 		public int Tag { get; set; }

@@ -23,10 +23,6 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UIButton (RectangleF frame) : base (frame)
-		{
-		}
-
 		public UIButton (UIButtonType type)
 		{
 			ButtonType = type;
@@ -83,11 +79,6 @@ namespace MonoTouch.UIKit
 		public void SetTitleShadowColor (UIColor color, UIControlState forState)
 		{
 			titleShadowColors [forState] = color;
-		}
-
-		public UIColor TitleShadowColor (UIControlState state)
-		{
-			return ForState (titleShadowColors, state);
 		}
 
 		public void SetImage (UIImage image, UIControlState forState)

@@ -1,6 +1,5 @@
 // Stand-in for the iOS UIKit binding: the reusable views of a collection view (supplementary views and cells) and the section kind keys.
 using System;
-using System.Drawing;
 using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
@@ -12,10 +11,6 @@ namespace MonoTouch.UIKit
 		}
 
 		public UICollectionReusableView (IntPtr handle) : base (handle)
-		{
-		}
-
-		public UICollectionReusableView (RectangleF frame) : base (frame)
 		{
 		}
 
@@ -34,10 +29,6 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UICollectionViewCell (RectangleF frame) : base (frame)
-		{
-		}
-
 		public UIView ContentView {
 			get {
 				if (contentView == null) {
@@ -47,14 +38,6 @@ namespace MonoTouch.UIKit
 				return contentView;
 			}
 		}
-
-		public UIView BackgroundView { get; set; }
-
-		public UIView SelectedBackgroundView { get; set; }
-
-		public bool Selected { get; set; }
-
-		public bool Highlighted { get; set; }
 
 		public override void LayoutSubviews ()
 		{

@@ -48,10 +48,6 @@ namespace MonoTouch.UIKit
 
 		public NSObject WeakDelegate { get; set; }
 
-		public bool AllowsSelection { get; set; }
-
-		public bool AllowsMultipleSelection { get; set; }
-
 		public UIView BackgroundView {
 			get { return backgroundView; }
 			set {
@@ -115,11 +111,6 @@ namespace MonoTouch.UIKit
 		public int NumberOfSections ()
 		{
 			return dataSource == null ? 0 : dataSource.NumberOfSections (this);
-		}
-
-		public int NumberOfItemsInSection (int section)
-		{
-			return dataSource == null ? 0 : dataSource.GetItemsCount (this, section);
 		}
 
 		public UICollectionViewLayoutAttributes GetLayoutAttributesForItem (NSIndexPath indexPath)

@@ -1,6 +1,5 @@
 // Stand-in for the iOS UIKit binding: UICollectionViewController, whose view is a collection view with its layout.
 using System;
-using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
@@ -20,17 +19,6 @@ namespace MonoTouch.UIKit
 		{
 			this.layout = layout;
 		}
-
-		public UICollectionViewLayout Layout {
-			get { return layout; }
-		}
-
-		public UICollectionView CollectionView {
-			get { return View as UICollectionView; }
-			set { View = value; }
-		}
-
-		public bool ClearsSelectionOnViewWillAppear { get; set; }
 
 		public override void LoadView ()
 		{

@@ -141,49 +141,9 @@ namespace MonoTouch.UIKit
 			get { return NamedWhite ("grayColor", 0.5f, 1); }
 		}
 
-		[Export ("redColor")]
-		public static UIColor Red {
-			get { return NamedRgb ("redColor", 1, 0, 0); }
-		}
-
 		[Export ("greenColor")]
 		public static UIColor Green {
 			get { return NamedRgb ("greenColor", 0, 1, 0); }
-		}
-
-		[Export ("blueColor")]
-		public static UIColor Blue {
-			get { return NamedRgb ("blueColor", 0, 0, 1); }
-		}
-
-		[Export ("cyanColor")]
-		public static UIColor Cyan {
-			get { return NamedRgb ("cyanColor", 0, 1, 1); }
-		}
-
-		[Export ("yellowColor")]
-		public static UIColor Yellow {
-			get { return NamedRgb ("yellowColor", 1, 1, 0); }
-		}
-
-		[Export ("magentaColor")]
-		public static UIColor Magenta {
-			get { return NamedRgb ("magentaColor", 1, 0, 1); }
-		}
-
-		[Export ("orangeColor")]
-		public static UIColor Orange {
-			get { return NamedRgb ("orangeColor", 1, 0.5f, 0); }
-		}
-
-		[Export ("purpleColor")]
-		public static UIColor Purple {
-			get { return NamedRgb ("purpleColor", 0.5f, 0, 0.5f); }
-		}
-
-		[Export ("brownColor")]
-		public static UIColor Brown {
-			get { return NamedRgb ("brownColor", 0.6f, 0.4f, 0.2f); }
 		}
 
 		[Export ("clearColor")]
@@ -219,11 +179,6 @@ namespace MonoTouch.UIKit
 		[Export ("scrollViewTexturedBackgroundColor")]
 		public static UIColor ScrollViewTexturedBackgroundColor {
 			get { return NamedPattern ("scrollViewTexturedBackgroundColor", 0.43f, 0.44f, 0.47f); }
-		}
-
-		[Export ("underPageBackgroundColor")]
-		public static UIColor UnderPageBackgroundColor {
-			get { return NamedPattern ("underPageBackgroundColor", 0.71f, 0.72f, 0.75f); }
 		}
 	}
 }

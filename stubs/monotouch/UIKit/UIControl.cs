@@ -7,8 +7,6 @@ namespace MonoTouch.UIKit
 {
 	public class UIControl : UIView
 	{
-		bool enabled = true;
-
 		public UIControl ()
 		{
 		}
@@ -19,12 +17,6 @@ namespace MonoTouch.UIKit
 
 		public UIControl (RectangleF frame) : base (frame)
 		{
-		}
-
-		[Export ("enabled")]
-		public bool Enabled {
-			get { return enabled; }
-			set { enabled = value; }
 		}
 
 		[Export ("selected")]
@@ -40,8 +32,6 @@ namespace MonoTouch.UIKit
 		public UIControlState State {
 			get {
 				var state = UIControlState.Normal;
-				if (!enabled)
-					state |= UIControlState.Disabled;
 				if (Selected)
 					state |= UIControlState.Selected;
 				if (Highlighted)

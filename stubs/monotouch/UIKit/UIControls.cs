@@ -1,7 +1,6 @@
 // Stand-in for the iOS UIKit binding: the small controls (switch, slider, stepper, page control, date picker), plain state with UIKit's sizes.
 using System;
 using System.Drawing;
-using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
@@ -18,12 +17,6 @@ namespace MonoTouch.UIKit
 		public UISwitch (RectangleF frame) : base (frame)
 		{
 		}
-
-		public bool On { get; set; }
-
-		public UIColor OnTintColor { get; set; }
-
-		public UIColor ThumbTintColor { get; set; }
 
 		public override SizeF GetIntrinsicContentSize ()
 		{
@@ -44,10 +37,6 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UISlider (RectangleF frame) : base (frame)
-		{
-		}
-
 		public float MinValue { get; set; }
 
 		public float MaxValue {
@@ -65,8 +54,6 @@ namespace MonoTouch.UIKit
 
 		public UIImage MaxValueImage { get; set; }
 
-		public UIColor ThumbTintColor { get; set; }
-
 		public override SizeF GetIntrinsicContentSize ()
 		{
 			return new SizeF (NoIntrinsicMetric, 31);
@@ -75,33 +62,12 @@ namespace MonoTouch.UIKit
 
 	public class UIStepper : UIControl
 	{
-		double maximumValue = 100;
-		double stepValue = 1;
-
 		public UIStepper ()
 		{
 		}
 
 		public UIStepper (IntPtr handle) : base (handle)
 		{
-		}
-
-		public UIStepper (RectangleF frame) : base (frame)
-		{
-		}
-
-		public double Value { get; set; }
-
-		public double MinimumValue { get; set; }
-
-		public double MaximumValue {
-			get { return maximumValue; }
-			set { maximumValue = value; }
-		}
-
-		public double StepValue {
-			get { return stepValue; }
-			set { stepValue = value; }
 		}
 
 		public override SizeF GetIntrinsicContentSize ()
@@ -120,19 +86,9 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UIPageControl (RectangleF frame) : base (frame)
-		{
-		}
-
 		public int CurrentPage { get; set; }
 
 		public int Pages { get; set; }
-
-		public bool HidesForSinglePage { get; set; }
-
-		public UIColor PageIndicatorTintColor { get; set; }
-
-		public UIColor CurrentPageIndicatorTintColor { get; set; }
 
 		public override SizeF GetIntrinsicContentSize ()
 		{
@@ -142,8 +98,6 @@ namespace MonoTouch.UIKit
 
 	public class UIDatePicker : UIControl
 	{
-		int minuteInterval = 1;
-
 		public UIDatePicker ()
 		{
 		}
@@ -152,18 +106,7 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UIDatePicker (RectangleF frame) : base (frame)
-		{
-		}
-
 		public UIDatePickerMode Mode { get; set; }
-
-		public NSDate Date { get; set; }
-
-		public int MinuteInterval {
-			get { return minuteInterval; }
-			set { minuteInterval = value; }
-		}
 
 		public override SizeF GetIntrinsicContentSize ()
 		{

@@ -10,7 +10,6 @@ namespace MonoTouch.UIKit
 		static UIDevice current;
 		string model = Environment.GetEnvironmentVariable ("SIMULATOR_MODEL_IDENTIFIER") ?? "";
 		string version = Environment.GetEnvironmentVariable ("SIMULATOR_RUNTIME_VERSION") ?? "9.3";
-		UIDeviceOrientation orientation = UIDeviceOrientation.Portrait;
 
 		public UIDevice ()
 		{
@@ -46,14 +45,9 @@ namespace MonoTouch.UIKit
 			get { return model.StartsWith ("iPad", StringComparison.Ordinal) ? UIUserInterfaceIdiom.Pad : UIUserInterfaceIdiom.Phone; }
 		}
 
-		public UIDeviceOrientation Orientation {
-			get { return orientation; }
-		}
-
 		[Export ("setOrientation:animated:")]
 		void SetOrientation (UIDeviceOrientation value, bool animated)
 		{
-			orientation = value;
 		}
 
 		public bool CheckSystemVersion (int major, int minor)

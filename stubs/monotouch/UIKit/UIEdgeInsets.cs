@@ -1,5 +1,4 @@
 // Stand-in for the iOS UIKit binding: the UIEdgeInsets and UIOffset value types.
-using System;
 
 namespace MonoTouch.UIKit
 {

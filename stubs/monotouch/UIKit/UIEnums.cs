@@ -60,11 +60,6 @@ namespace MonoTouch.UIKit
 		None, Words, Sentences, AllCharacters,
 	}
 
-	public enum UITextBorderStyle
-	{
-		None, Line, Bezel, RoundedRect,
-	}
-
 	public enum UITextAlignment
 	{
 		Left, Center, Right, Justified, Natural,
@@ -100,11 +95,6 @@ namespace MonoTouch.UIKit
 	public enum UIBarButtonItemStyle
 	{
 		Plain, Bordered, Done,
-	}
-
-	public enum UIBarStyle
-	{
-		Default, Black,
 	}
 
 	public enum UITabBarSystemItem
@@ -216,11 +206,6 @@ namespace MonoTouch.UIKit
 	public enum UIActivityIndicatorViewStyle
 	{
 		WhiteLarge, White, Gray,
-	}
-
-	public enum UIProgressViewStyle
-	{
-		Default, Bar,
 	}
 
 	public enum UISegmentedControlStyle

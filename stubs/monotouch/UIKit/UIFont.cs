@@ -94,32 +94,6 @@ namespace MonoTouch.UIKit
 			get { return size; }
 		}
 
-		public float LineHeight {
-			get {
-				using (var font = ToSKFont ())
-					return font.Spacing;
-			}
-		}
-
-		public float Ascender {
-			get {
-				using (var font = ToSKFont ())
-					return -font.Metrics.Ascent;
-			}
-		}
-
-		public float Descender {
-			get {
-				using (var font = ToSKFont ())
-					return -font.Metrics.Descent;
-			}
-		}
-
-		public UIFont WithSize (float size)
-		{
-			return new UIFont (face, size);
-		}
-
 		// A known face draws with its own typeface; a system face with SkiaSharp's default one, emboldened or slanted by its name.
 		internal SKFont ToSKFont ()
 		{

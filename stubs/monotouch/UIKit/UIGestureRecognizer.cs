@@ -6,19 +6,12 @@ namespace MonoTouch.UIKit
 {
 	public class UIGestureRecognizer : NSObject
 	{
-		bool enabled = true;
-
 		public UIGestureRecognizer ()
 		{
 		}
 
 		public UIGestureRecognizer (IntPtr handle) : base (handle)
 		{
-		}
-
-		public bool Enabled {
-			get { return enabled; }
-			set { enabled = value; }
 		}
 	}
 

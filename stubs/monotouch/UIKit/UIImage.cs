@@ -34,18 +34,6 @@ namespace MonoTouch.UIKit
 			image = cgImage.Image;
 		}
 
-		// Sends initWithContentsOfFile: (which the project swizzles); a loader that answers another image lends its pixels.
-		public UIImage (string filename)
-		{
-			var ns = new NSString (filename);
-			var result = Runtime.GetNSObject<UIImage> (Messaging.IntPtr_objc_msgSend_IntPtr (Handle, Selector.GetHandle ("initWithContentsOfFile:"), ns.Handle));
-			GC.KeepAlive (ns);
-			if (result != null && result != this) {
-				image = result.image;
-				scale = result.scale;
-			}
-		}
-
 		[Export ("initWithContentsOfFile:")]
 		public UIImage InitWithContentsOfFile (NSString path)
 		{
@@ -116,16 +104,8 @@ namespace MonoTouch.UIKit
 			return Decode (data.ToArray ());
 		}
 
-		internal SKImage SKImage {
-			get { return image; }
-		}
-
 		public SizeF Size {
 			get { return image == null ? SizeF.Empty : new SizeF (image.Width / scale, image.Height / scale); }
-		}
-
-		public float CurrentScale {
-			get { return scale; }
 		}
 
 		public CGImage CGImage {

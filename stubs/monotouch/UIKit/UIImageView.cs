@@ -18,10 +18,6 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UIImageView (RectangleF frame) : base (frame)
-		{
-		}
-
 		public UIImageView (UIImage image)
 		{
 			this.image = image;
@@ -42,10 +38,6 @@ namespace MonoTouch.UIKit
 			get { return animationImages; }
 			set { animationImages = value; }
 		}
-
-		public UIImage HighlightedImage { get; set; }
-
-		public bool Highlighted { get; set; }
 
 		public override SizeF GetIntrinsicContentSize ()
 		{

@@ -12,7 +12,6 @@ namespace MonoTouch.UIKit
 		UIColor textColor = UIColor.Black;
 		UILineBreakMode lineBreakMode = UILineBreakMode.TailTruncation;
 		int lines = 1;
-		bool enabled = true;
 
 		public UILabel ()
 		{
@@ -69,18 +68,7 @@ namespace MonoTouch.UIKit
 
 		public bool AdjustsFontSizeToFitWidth { get; set; }
 
-		public float MinimumFontSize { get; set; }
-
-		public float MinimumScaleFactor { get; set; }
-
 		public float PreferredMaxLayoutWidth { get; set; }
-
-		public bool Enabled {
-			get { return enabled; }
-			set { enabled = value; }
-		}
-
-		public bool Highlighted { get; set; }
 
 		// One line is as wide as the text; more lines wrap at the preferred width, or the given one.
 		internal SizeF MeasureText (float width)

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
@@ -19,12 +18,6 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UINavigationBar (RectangleF frame) : base (frame)
-		{
-		}
-
-		public UIBarStyle BarStyle { get; set; }
-
 		public bool Translucent { get; set; }
 
 		public UIColor BarTintColor { get; set; }
@@ -34,11 +27,6 @@ namespace MonoTouch.UIKit
 		public override UIColor BackgroundColor {
 			get { return base.BackgroundColor ?? BarTintColor ?? UIToolbar.DefaultBarColor; }
 			set { base.BackgroundColor = value; }
-		}
-
-		public UINavigationItem [] Items {
-			get { return items.ToArray (); }
-			set { SetItems (value, false); }
 		}
 
 		public UINavigationItem TopItem {
@@ -57,15 +45,6 @@ namespace MonoTouch.UIKit
 		{
 			items.Add (item);
 			SetNeedsLayout ();
-		}
-
-		public UINavigationItem PopNavigationItem (bool animated)
-		{
-			var top = TopItem;
-			if (top != null)
-				items.RemoveAt (items.Count - 1);
-			SetNeedsLayout ();
-			return top;
 		}
 
 		public override SizeF GetIntrinsicContentSize ()

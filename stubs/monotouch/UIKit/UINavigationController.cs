@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
@@ -55,28 +54,11 @@ namespace MonoTouch.UIKit
 			get { return stack.Count == 0 ? null : stack [stack.Count - 1]; }
 		}
 
-		public UIViewController [] ViewControllers {
-			get { return stack.ToArray (); }
-		}
-
 		public void PushViewController (UIViewController viewController, bool animated)
 		{
 			stack.Add (viewController);
 			navigationBar.PushNavigationItem (viewController.NavigationItem, false);
 			AddChildViewController (viewController);
-		}
-
-		public UIViewController PopViewController (bool animated)
-		{
-			var top = TopViewController;
-			if (top == null)
-				return null;
-			stack.RemoveAt (stack.Count - 1);
-			navigationBar.PopNavigationItem (false);
-			if (top.IsViewLoaded)
-				top.View.RemoveFromSuperview ();
-			top.RemoveFromParentViewController ();
-			return top;
 		}
 
 		internal override void ChildrenChanged ()

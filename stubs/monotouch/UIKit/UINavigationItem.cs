@@ -20,11 +20,6 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UINavigationItem (string title)
-		{
-			Title = title;
-		}
-
 		public string Title {
 			get { return title; }
 			set {
@@ -34,13 +29,7 @@ namespace MonoTouch.UIKit
 			}
 		}
 
-		public string Prompt { get; set; }
-
 		public UIView TitleView { get; set; }
-
-		public UIBarButtonItem BackBarButtonItem { get; set; }
-
-		public bool HidesBackButton { get; set; }
 
 		public UIBarButtonItem [] LeftBarButtonItems {
 			get { return leftBarButtonItems; }
@@ -50,16 +39,6 @@ namespace MonoTouch.UIKit
 		public UIBarButtonItem [] RightBarButtonItems {
 			get { return rightBarButtonItems; }
 			set { rightBarButtonItems = value ?? new UIBarButtonItem [0]; }
-		}
-
-		public UIBarButtonItem LeftBarButtonItem {
-			get { return leftBarButtonItems.Length == 0 ? null : leftBarButtonItems [0]; }
-			set { LeftBarButtonItems = value == null ? null : new [] { value }; }
-		}
-
-		public UIBarButtonItem RightBarButtonItem {
-			get { return rightBarButtonItems.Length == 0 ? null : rightBarButtonItems [0]; }
-			set { RightBarButtonItems = value == null ? null : new [] { value }; }
 		}
 
 		public void SetLeftBarButtonItems (UIBarButtonItem [] items, bool animated)

@@ -36,10 +36,6 @@ namespace MonoTouch.UIKit
 
 		public UIPageViewControllerDelegate Delegate { get; set; }
 
-		public UIViewController [] ViewControllers {
-			get { return ChildViewControllers; }
-		}
-
 		public void SetViewControllers (UIViewController [] viewControllers, UIPageViewControllerNavigationDirection direction, bool animated, UICompletionHandler completionHandler)
 		{
 			foreach (var vc in ChildViewControllers) {

@@ -21,10 +21,6 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UIPickerView (RectangleF frame) : base (frame)
-		{
-		}
-
 		public UIPickerViewModel Model {
 			get { return model; }
 			set {
@@ -49,11 +45,6 @@ namespace MonoTouch.UIKit
 		{
 			int row;
 			return selectedRows.TryGetValue (component, out row) ? row : 0;
-		}
-
-		public void ReloadAllComponents ()
-		{
-			SetNeedsLayout ();
 		}
 
 		public override SizeF GetIntrinsicContentSize ()

@@ -1,4 +1,4 @@
-// Stand-in for the iOS UIKit binding: UIScreen, the simulated device's main screen (320x568 points, 768x1024 on iPad, scale 2).
+// Stand-in for the iOS UIKit binding: UIScreen, the simulated device's main screen (320x568 points, 768x1024 on iPad).
 using System;
 using System.Drawing;
 using MonoTouch.Foundation;
@@ -32,10 +32,6 @@ namespace MonoTouch.UIKit
 					return new RectangleF (0, 0, 768, 1024);
 				return new RectangleF (0, 0, 320, 568);
 			}
-		}
-
-		public float Scale {
-			get { return 2; }
 		}
 	}
 }

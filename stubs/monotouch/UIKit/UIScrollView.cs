@@ -9,7 +9,6 @@ namespace MonoTouch.UIKit
 	{
 		bool showsHorizontalScrollIndicator = true;
 		bool showsVerticalScrollIndicator = true;
-		bool scrollEnabled = true;
 
 		public UIScrollView ()
 		{
@@ -43,18 +42,6 @@ namespace MonoTouch.UIKit
 			set { showsVerticalScrollIndicator = value; }
 		}
 
-		[Export ("scrollEnabled")]
-		public bool ScrollEnabled {
-			get { return scrollEnabled; }
-			set { scrollEnabled = value; }
-		}
-
-		public bool PagingEnabled { get; set; }
-
-		public bool Bounces { get; set; }
-
 		public bool AlwaysBounceVertical { get; set; }
-
-		public bool AlwaysBounceHorizontal { get; set; }
 	}
 }

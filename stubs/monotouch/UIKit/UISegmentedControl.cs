@@ -27,15 +27,7 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UISegmentedControl (RectangleF frame) : base (frame)
-		{
-		}
-
 		public UISegmentedControlStyle ControlStyle { get; set; }
-
-		public int NumberOfSegments {
-			get { return segments.Count; }
-		}
 
 		public int SelectedSegment {
 			get { return selectedSegment; }

@@ -1,7 +1,6 @@
 // Stand-in for the iOS UIKit binding: UISplitViewController, a master beside a detail on wide screens.
 using System;
 using System.Drawing;
-using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {

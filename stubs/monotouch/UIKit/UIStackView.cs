@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
@@ -18,10 +17,6 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UIStackView (RectangleF frame) : base (frame)
-		{
-		}
-
 		public UILayoutConstraintAxis Axis { get; set; }
 
 		public UIStackViewDistribution Distribution { get; set; }
@@ -29,14 +24,6 @@ namespace MonoTouch.UIKit
 		public UIStackViewAlignment Alignment { get; set; }
 
 		public float Spacing { get; set; }
-
-		public bool BaselineRelativeArrangement { get; set; }
-
-		public bool LayoutMarginsRelativeArrangement { get; set; }
-
-		public UIView [] ArrangedSubviews {
-			get { return arrangedSubviews.ToArray (); }
-		}
 
 		public void AddArrangedSubview (UIView view)
 		{

@@ -1,5 +1,4 @@
 // Stand-in for the iOS UIKit binding: UIStringAttributes, the text attributes the code sets and NSString drawing reads.
-using System;
 
 namespace MonoTouch.UIKit
 {

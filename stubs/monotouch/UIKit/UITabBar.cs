@@ -1,7 +1,6 @@
 // Stand-in for the iOS UIKit binding: UITabBar, one view per item side by side across its width.
 using System;
 using System.Drawing;
-using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
@@ -17,29 +16,14 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UITabBar (RectangleF frame) : base (frame)
-		{
-		}
-
-		public UIBarStyle BarStyle { get; set; }
-
 		public bool Translucent { get; set; }
 
 		public UIColor BarTintColor { get; set; }
-
-		public UIColor SelectedImageTintColor { get; set; }
 
 		public override UIColor BackgroundColor {
 			get { return base.BackgroundColor ?? BarTintColor ?? UIToolbar.DefaultBarColor; }
 			set { base.BackgroundColor = value; }
 		}
-
-		public UITabBarItem [] Items {
-			get { return items; }
-			set { SetItems (value, false); }
-		}
-
-		public UITabBarItem SelectedItem { get; set; }
 
 		public void SetItems (UITabBarItem [] items, bool animated)
 		{

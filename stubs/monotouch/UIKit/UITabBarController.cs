@@ -1,8 +1,6 @@
 // Stand-in for the iOS UIKit binding: UITabBarController, its children shown one at a time above a tab bar.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
-using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
@@ -21,18 +19,6 @@ namespace MonoTouch.UIKit
 
 		public UITabBar TabBar {
 			get { return tabBar; }
-		}
-
-		// The children are the tabs, in the order they were added.
-		public UIViewController [] ViewControllers {
-			get { return ChildViewControllers; }
-			set {
-				foreach (var vc in ChildViewControllers)
-					vc.RemoveFromParentViewController ();
-				if (value != null)
-					foreach (var vc in value)
-						AddChildViewController (vc);
-			}
 		}
 
 		public int SelectedIndex {

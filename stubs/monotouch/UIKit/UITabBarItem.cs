@@ -1,7 +1,6 @@
 // Stand-in for the iOS UIKit binding: UITabBarItem.
 using System;
 using System.Text;
-using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
@@ -28,10 +27,6 @@ namespace MonoTouch.UIKit
 			Title = title.ToString ();
 			Tag = tag;
 		}
-
-		public UIImage SelectedImage { get; set; }
-
-		public string BadgeValue { get; set; }
 
 		internal override float FontSize {
 			get { return 10; }

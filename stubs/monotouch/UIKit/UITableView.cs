@@ -22,7 +22,6 @@ namespace MonoTouch.UIKit
 		float rowHeight = 44;
 		float sectionHeaderHeight = 22;
 		float sectionFooterHeight = 22;
-		bool allowsSelection = true;
 		UITableViewCellSeparatorStyle separatorStyle = UITableViewCellSeparatorStyle.SingleLine;
 		readonly List<Section> sections = new List<Section> ();
 		readonly List<UIView> shownViews = new List<UIView> ();
@@ -34,10 +33,6 @@ namespace MonoTouch.UIKit
 		}
 
 		public UITableView (IntPtr handle) : base (handle)
-		{
-		}
-
-		public UITableView (RectangleF frame) : base (frame)
 		{
 		}
 
@@ -80,21 +75,10 @@ namespace MonoTouch.UIKit
 			set { sectionFooterHeight = value; }
 		}
 
-		public float EstimatedRowHeight { get; set; }
-
 		public UITableViewCellSeparatorStyle SeparatorStyle {
 			get { return separatorStyle; }
 			set { separatorStyle = value; }
 		}
-
-		public UIColor SeparatorColor { get; set; }
-
-		public bool AllowsSelection {
-			get { return allowsSelection; }
-			set { allowsSelection = value; }
-		}
-
-		public UIView BackgroundView { get; set; }
 
 		public UIView TableHeaderView {
 			get { return tableHeaderView; }
@@ -220,40 +204,15 @@ namespace MonoTouch.UIKit
 			return sections [section];
 		}
 
-		public int NumberOfSections ()
-		{
-			return source == null ? 0 : source.NumberOfSections (this);
-		}
-
-		public int NumberOfRowsInSection (int section)
-		{
-			return source == null ? 0 : source.RowsInSection (this, section);
-		}
-
 		public RectangleF RectForSection (int section)
 		{
 			return GetSection (section).Rect;
-		}
-
-		public RectangleF RectForHeaderInSection (int section)
-		{
-			return GetSection (section).HeaderRect;
-		}
-
-		public RectangleF RectForFooterInSection (int section)
-		{
-			return GetSection (section).FooterRect;
 		}
 
 		public RectangleF RectForRowAtIndexPath (NSIndexPath indexPath)
 		{
 			var rows = GetSection (indexPath.Section).Rows;
 			return indexPath.Row < rows.Length ? rows [indexPath.Row] : RectangleF.Empty;
-		}
-
-		public UITableViewCell CellAt (NSIndexPath indexPath)
-		{
-			return source == null ? null : source.GetCell (this, indexPath);
 		}
 
 		public UITableViewHeaderFooterView GetHeaderView (int section)

@@ -22,10 +22,6 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UITableViewCell (RectangleF frame) : base (frame)
-		{
-		}
-
 		public UITableViewCell (UITableViewCellStyle style, string reuseIdentifier)
 		{
 			this.style = style;
@@ -68,8 +64,6 @@ namespace MonoTouch.UIKit
 		}
 
 		public UIView AccessoryView { get; set; }
-
-		public UIView BackgroundView { get; set; }
 
 		public UIView ContentView {
 			get {

@@ -1,7 +1,6 @@
 // Stand-in for the iOS UIKit binding: UITableViewHeaderFooterView, the view a table makes for a section title.
 using System;
 using System.Drawing;
-using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
@@ -17,15 +16,6 @@ namespace MonoTouch.UIKit
 		public UITableViewHeaderFooterView (IntPtr handle) : base (handle)
 		{
 		}
-
-		public UITableViewHeaderFooterView (NSString reuseIdentifier)
-		{
-			ReuseIdentifier = reuseIdentifier;
-		}
-
-		public NSString ReuseIdentifier { get; private set; }
-
-		public UIView BackgroundView { get; set; }
 
 		public UIView ContentView {
 			get {

@@ -1,6 +1,5 @@
 // Stand-in for the iOS UIKit binding: UIToolbar, laying out one view per item from left to right.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using MonoTouch.Foundation;
 
@@ -18,14 +17,6 @@ namespace MonoTouch.UIKit
 		public UIToolbar (IntPtr handle) : base (handle)
 		{
 		}
-
-		public UIToolbar (RectangleF frame) : base (frame)
-		{
-		}
-
-		public UIBarStyle BarStyle { get; set; }
-
-		public bool Translucent { get; set; }
 
 		public UIColor BarTintColor { get; set; }
 

@@ -88,15 +88,6 @@ namespace MonoTouch.UIKit
 			get { return subviews.ToArray (); }
 		}
 
-		public UIWindow Window {
-			get {
-				var view = this;
-				while (view != null && !(view is UIWindow))
-					view = view.superview;
-				return (UIWindow) view;
-			}
-		}
-
 		[Export ("hidden")]
 		public bool Hidden {
 			get { return hidden; }
@@ -156,9 +147,6 @@ namespace MonoTouch.UIKit
 
 		public bool ClearsContextBeforeDrawing { get; set; }
 
-		[Export ("tag")]
-		public int Tag { get; set; }
-
 		public bool TranslatesAutoresizingMaskIntoConstraints {
 			get { return translatesAutoresizingMaskIntoConstraints; }
 			set { translatesAutoresizingMaskIntoConstraints = value; }
@@ -193,12 +181,6 @@ namespace MonoTouch.UIKit
 		public virtual SizeF SizeThatFits (SizeF size)
 		{
 			return frame.Size;
-		}
-
-		public void SizeToFit ()
-		{
-			var size = SizeThatFits (frame.Size);
-			Frame = new RectangleF (frame.Location, size);
 		}
 
 		public RectangleF AlignmentRectForFrame (RectangleF frame)
@@ -339,10 +321,6 @@ namespace MonoTouch.UIKit
 				if (flexSize)
 					newSize += delta / count;
 			}
-		}
-
-		public NSLayoutConstraint [] Constraints {
-			get { return constraints.ToArray (); }
 		}
 
 		public void AddConstraint (NSLayoutConstraint constraint)

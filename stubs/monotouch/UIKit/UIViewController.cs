@@ -17,7 +17,6 @@ namespace MonoTouch.UIKit
 		UILayoutGuideSupport topLayoutGuide;
 		UILayoutGuideSupport bottomLayoutGuide;
 		UIRectEdge edgesForExtendedLayout = UIRectEdge.All;
-		bool automaticallyAdjustsScrollViewInsets = true;
 		UIBarButtonItem [] toolbarItems;
 
 		public UIViewController ()
@@ -63,15 +62,6 @@ namespace MonoTouch.UIKit
 			set { edgesForExtendedLayout = value; }
 		}
 
-		public bool ExtendedLayoutIncludesOpaqueBars { get; set; }
-
-		public bool AutomaticallyAdjustsScrollViewInsets {
-			get { return automaticallyAdjustsScrollViewInsets; }
-			set { automaticallyAdjustsScrollViewInsets = value; }
-		}
-
-		public bool HidesBottomBarWhenPushed { get; set; }
-
 		public SizeF ContentSizeForViewInPopover { get; set; }
 
 		// The items a navigation controller's toolbar shows while this controller is on top.
@@ -85,10 +75,6 @@ namespace MonoTouch.UIKit
 			toolbarItems = items;
 			if (parent != null)
 				parent.ChildrenChanged ();
-		}
-
-		public UIViewController ParentViewController {
-			get { return parent; }
 		}
 
 		public UIViewController [] ChildViewControllers {
@@ -160,10 +146,6 @@ namespace MonoTouch.UIKit
 
 		public UITabBarController TabBarController {
 			get { return FindAncestor<UITabBarController> (); }
-		}
-
-		public UISplitViewController SplitViewController {
-			get { return FindAncestor<UISplitViewController> (); }
 		}
 
 		public UINavigationItem NavigationItem {

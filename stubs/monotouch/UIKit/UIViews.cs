@@ -15,18 +15,6 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public UIProgressView (RectangleF frame) : base (frame)
-		{
-		}
-
-		public UIProgressViewStyle Style { get; set; }
-
-		public float Progress { get; set; }
-
-		public UIColor ProgressTintColor { get; set; }
-
-		public UIColor TrackTintColor { get; set; }
-
 		public override SizeF GetIntrinsicContentSize ()
 		{
 			return new SizeF (NoIntrinsicMetric, 2);
@@ -44,10 +32,6 @@ namespace MonoTouch.UIKit
 		}
 
 		public UIActivityIndicatorView (IntPtr handle) : base (handle)
-		{
-		}
-
-		public UIActivityIndicatorView (RectangleF frame) : base (frame)
 		{
 		}
 
@@ -87,12 +71,6 @@ namespace MonoTouch.UIKit
 		public UIWebView (IntPtr handle) : base (handle)
 		{
 		}
-
-		public UIWebView (RectangleF frame) : base (frame)
-		{
-		}
-
-		public bool ScalesPageToFit { get; set; }
 	}
 
 	public class UIVisualEffect : NSObject
@@ -126,8 +104,6 @@ namespace MonoTouch.UIKit
 
 	public class UIVisualEffectView : UIView
 	{
-		UIView contentView;
-
 		public UIVisualEffectView ()
 		{
 		}
@@ -142,24 +118,5 @@ namespace MonoTouch.UIKit
 		}
 
 		public UIVisualEffect Effect { get; set; }
-
-		public UIView ContentView {
-			get {
-				if (contentView == null) {
-					contentView = new UIView (Bounds) { AutoresizingMask = UIViewAutoresizing.FlexibleWidth | UIViewAutoresizing.FlexibleHeight };
-					AddSubview (contentView);
-				}
-				return contentView;
-			}
-			set {
-				if (contentView != null && contentView.Superview == this)
-					contentView.RemoveFromSuperview ();
-				contentView = value;
-				if (value != null) {
-					value.Frame = Bounds;
-					AddSubview (value);
-				}
-			}
-		}
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for the iOS UIKit binding: UIWindow, which shows its root view controller's view.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
@@ -17,10 +16,6 @@ namespace MonoTouch.UIKit
 		}
 
 		public UIWindow (IntPtr handle) : base (handle)
-		{
-		}
-
-		public UIWindow (RectangleF frame) : base (frame)
 		{
 		}
 

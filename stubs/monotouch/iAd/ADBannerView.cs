@@ -1,6 +1,5 @@
 // Stand-in for the iOS iAd binding: the banner view, which the designer shows as a placeholder.
 using System;
-using System.Drawing;
 using MonoTouch.UIKit;
 
 namespace MonoTouch.iAd
@@ -12,10 +11,6 @@ namespace MonoTouch.iAd
 		}
 
 		public ADBannerView (IntPtr handle) : base (handle)
-		{
-		}
-
-		public ADBannerView (RectangleF frame) : base (frame)
 		{
 		}
 	}

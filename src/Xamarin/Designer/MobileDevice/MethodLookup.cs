@@ -39,7 +39,10 @@ namespace Xamarin.Designer.MobileDevice
 			return true;
 		}
 
-		static int Depth (Type type)
+		/// <summary>
+		/// How many base types the type has.
+		/// </summary>
+		internal static int Depth (Type type)
 		{
 			int depth = 0;
 			for (var t = type.BaseType; t != null; t = t.BaseType)
