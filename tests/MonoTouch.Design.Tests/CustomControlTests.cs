@@ -33,13 +33,12 @@ namespace MonoTouch.Design.Tests
 		internal static SKColor Pixel (VisualObject view, float x, float y)
 		{
 			Assert.NotNull (view.RenderedImage);
-			using (var bitmap = SKBitmap.Decode (view.RenderedImage))
-				return bitmap.GetPixel ((int) (x * Renderer.ScaleFactor), (int) (y * Renderer.ScaleFactor));
+			return RenderTests.Pixel (view.RenderedImage, x, y);
 		}
 
 		internal static void AssertColor (byte r, byte g, byte b, SKColor actual)
 		{
-			Assert.True (Math.Abs (actual.Red - r) < 8 && Math.Abs (actual.Green - g) < 8 && Math.Abs (actual.Blue - b) < 8, string.Format ("expected {0},{1},{2} got {3}", r, g, b, actual));
+			RenderTests.AssertColor ((uint) (r << 16 | g << 8 | b), actual);
 		}
 
 		[Fact]
