@@ -81,7 +81,8 @@ namespace MonoTouch.Design
 			{ "barButtonItem", typeof (ProxiedBarButtonItem) },
 			{ "tabBarItem", typeof (ProxiedBarItem) },
 			{ "tapGestureRecognizer", typeof (ProxiedTapGestureRecognizer) },
-			{ "longPressGestureRecognizer", typeof (ProxiedLongPressGestureRecognizer) },
+			// Xcode writes a long-press recognizer as pongPressGestureRecognizer.
+			{ "pongPressGestureRecognizer", typeof (ProxiedLongPressGestureRecognizer) },
 		});
 
 		// Watch items with no model type of their own are plain ProxiedWKInterfaceViews.
@@ -609,7 +610,24 @@ namespace MonoTouch.Design
 					model.SetFrame ((RectangleF) frame);
 				return true;
 			}
+			if (context.AsXElement.Parent.Name.LocalName == "visualEffectView")
+				return ParseVisualEffect (model, context);
 			return false;
+		}
+
+		/// <summary>
+		/// A visual effect view's content view is its subview, parsed onto the native content view;
+		/// its effect was read when it was made.
+		/// </summary>
+		bool ParseVisualEffect (ProxiedView model, ParseContext context)
+		{
+			if (context.ElementKey != "contentView")
+				return context.LocalName == "blurEffect" || context.LocalName == "vibrancyEffect";
+			var effectView = model.ProxiedObject as UIVisualEffectView;
+			var contentContext = new ParseContext (context, context.AsXElement);
+			ParseCore (contentContext, effectView == null ? null : effectView.ContentView, null);
+			AddSubviews (model, new [] { (ProxiedView) contentContext.ModelObject });
+			return true;
 		}
 
 		/// <summary>A constraint's values are read from its element.</summary>
@@ -710,24 +728,19 @@ namespace MonoTouch.Design
 		{
 			if (context.AsXElement == null)
 				return false;
-			switch (context.ElementKey ?? context.LocalName) {
-			case "leftBarButtonItem":
-				model.LeftBarButtonItems.Add (ParseMemberObject<ProxiedBarButtonItem> (context));
-				return true;
-			case "rightBarButtonItem":
-				model.RightBarButtonItems.Add (ParseMemberObject<ProxiedBarButtonItem> (context));
-				return true;
-			case "leftBarButtonItems":
-				model.LeftBarButtonItems.AddRange (ParseChildren<ProxiedBarButtonItem> (context));
-				return true;
-			case "rightBarButtonItems":
-				model.RightBarButtonItems.AddRange (ParseChildren<ProxiedBarButtonItem> (context));
-				return true;
-			case "titleView":
+			// The items and the title view are also the item's subviews, measured where the bar shows them.
+			var key = context.ElementKey ?? context.LocalName;
+			if (key == "titleView") {
 				model.TitleView = ParseMemberObject<ProxiedView> (context);
+				AddSubviews (model, new [] { model.TitleView });
 				return true;
 			}
-			return false;
+			if (key != "leftBarButtonItem" && key != "rightBarButtonItem" && key != "leftBarButtonItems" && key != "rightBarButtonItems")
+				return false;
+			var items = key.EndsWith ("s") ? ParseChildren<ProxiedBarButtonItem> (context) : new [] { ParseMemberObject<ProxiedBarButtonItem> (context) };
+			(key.StartsWith ("left") ? model.LeftBarButtonItems : model.RightBarButtonItems).AddRange (items);
+			AddSubviews (model, items);
+			return true;
 		}
 
 		/// <summary>A bar button item's width is the width of its frame; a custom view is its subview.</summary>
@@ -778,8 +791,8 @@ namespace MonoTouch.Design
 		}
 
 		/// <summary>
-		/// A collection view's cells are its subviews; its header, footer and background views are
-		/// kept apart.
+		/// A collection view's cells are its subviews, then its header and footer (kept apart too, so
+		/// that they are measured and rendered); its background view is kept apart.
 		/// </summary>
 		protected virtual bool ParseElement (ProxiedCollectionView model, ParseContext context)
 		{
@@ -791,8 +804,10 @@ namespace MonoTouch.Design
 				model.BackgroundView = ParseMemberObject<ProxiedView> (context);
 			} else if (context.ElementKey == "sectionHeaderView") {
 				model.HeaderView = ParseMemberObject<ProxiedCollectionReusableView> (context);
+				AddSubviews (model, new [] { model.HeaderView });
 			} else if (context.ElementKey == "sectionFooterView") {
 				model.FooterView = ParseMemberObject<ProxiedCollectionReusableView> (context);
+				AddSubviews (model, new [] { model.FooterView });
 			} else {
 				return false;
 			}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using Xamarin.Interface.ViewHierarchy;
 
 namespace MonoTouch.Design
@@ -76,14 +77,17 @@ namespace MonoTouch.Design
 			if (!seen.Add (controller) || controller.Id == null)
 				return;
 			var sources = this.WalkChildren ().OfType<ProxiedViewController> ().ToArray ();
-			foreach (var source in sources) {
-				foreach (var segue in source.Segues.Where (s => s.Destination == controller.Id)) {
+			foreach (var source in sources.Where (s => s.Element != null)) {
+				// A segue starts at the controller or at one of its objects (a button, a bar button item).
+				foreach (var segue in source.Element.Descendants ("segue").Select (e => new Segue { Element = e }).Where (s => s.Destination == controller.Id)) {
+					// An implied bar is translucent as the container's own bar is.
 					var implied = new SimulatedMetricsContainer ();
 					if (segue.RichKind == "root" && source is ProxiedNavigationController) {
-						if (!((ProxiedNavigationController)source).NavigationBarHidden)
-							implied.TopBar = new SimulatedNavigationBarMetrics ();
+						var navigation = (ProxiedNavigationController)source;
+						if (!navigation.NavigationBarHidden)
+							implied.TopBar = new SimulatedNavigationBarMetrics { Element = BarElement (navigation.NavigationBar) };
 					} else if (segue.RichKind == "tab" && source is ProxiedTabBarController) {
-						implied.BottomBar = new SimulatedTabBarMetrics ();
+						implied.BottomBar = new SimulatedTabBarMetrics { Element = BarElement (((ProxiedTabBarController)source).TabBar) };
 					} else if (segue.RichKind != "push" && segue.RichKind != "show") {
 						continue;
 					}
@@ -92,6 +96,11 @@ namespace MonoTouch.Design
 					FillFromContainers (metrics, source, seen);
 				}
 			}
+		}
+
+		static XElement BarElement (ModelObject bar)
+		{
+			return bar == null ? null : bar.Element;
 		}
 	}
 }

@@ -4,7 +4,7 @@ using System.Linq;
 namespace MonoTouch.Design
 {
 	/// <summary>
-	/// A collection view; its cells are its subviews, in document order.
+	/// A collection view; its cells are its subviews, in document order, then its header and footer.
 	/// </summary>
 	public class ProxiedCollectionView : ProxiedView
 	{
@@ -19,7 +19,7 @@ namespace MonoTouch.Design
 		public ProxiedView BackgroundView { get; set; }
 
 		public override IEnumerable<ModelObject> Children {
-			get { return base.Children.Concat (Present (HeaderView, FooterView, BackgroundView)); }
+			get { return base.Children.Concat (Present (HeaderView, FooterView, BackgroundView)).Distinct (); }
 		}
 	}
 

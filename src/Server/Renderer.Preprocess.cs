@@ -20,10 +20,16 @@ namespace MonoTouch.Design.Server
 			UITabBarController tabBarController = null;
 			UINavigationController navigationController = null;
 			if (controller != null) {
-				if (metrics.BottomBar is SimulatedTabBarMetrics && !(controller is UITabBarController))
+				// The bars are translucent as the metrics say (opaque by default under the legacy UI).
+				var translucent = !NativeExtensions.ApplicationUsesLegacyUI;
+				if (metrics.BottomBar is SimulatedTabBarMetrics && !(controller is UITabBarController)) {
 					tabBarController = new UITabBarController ();
-				if (metrics.TopBar is SimulatedNavigationBarMetrics && !(controller is UINavigationController))
+					tabBarController.TabBar.Translucent = metrics.BottomBar.IsTranslucentWithDefault (translucent);
+				}
+				if (metrics.TopBar is SimulatedNavigationBarMetrics && !(controller is UINavigationController)) {
 					navigationController = new UINavigationController ();
+					navigationController.NavigationBar.Translucent = metrics.TopBar.IsTranslucentWithDefault (translucent);
+				}
 			} else {
 				var view = model.ProxiedObject as UIView;
 				if (view == null)

@@ -1,6 +1,7 @@
 // Stand-in for the iOS UIKit binding: UILabel, text with a font, colour and alignment, sized by measuring its text.
 using System;
 using System.Drawing;
+using System.Linq;
 using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
@@ -8,6 +9,7 @@ namespace MonoTouch.UIKit
 	public class UILabel : UIView
 	{
 		string text;
+		NSAttributedString attributedText;
 		UIFont font = UIFont.SystemFontOfSize (17);
 		UIColor textColor = UIColor.Black;
 		UILineBreakMode lineBreakMode = UILineBreakMode.TailTruncation;
@@ -31,6 +33,15 @@ namespace MonoTouch.UIKit
 			set {
 				text = value;
 				InvalidateIntrinsicContentSize ();
+			}
+		}
+
+		// Shown as its plain text, in the label's font and colour.
+		public NSAttributedString AttributedText {
+			get { return attributedText; }
+			set {
+				attributedText = value;
+				Text = value == null ? null : string.Concat (value.runs.Select (r => r.Key));
 			}
 		}
 

@@ -99,7 +99,14 @@ namespace MonoTouch.UIKit
 				var view = TopViewController.View;
 				if (view.Superview != container)
 					container.InsertSubview (view, 0);
-				view.Frame = new RectangleF (0, top, bounds.Width, Math.Max (0, bottom - top));
+				// Under a translucent bar the view reaches the top; a scroll view is then inset by the bar.
+				var under = navigationBar.Translucent && (TopViewController.EdgesForExtendedLayout & UIRectEdge.Top) != 0 ? top : 0;
+				view.Frame = new RectangleF (0, top - under, bounds.Width, Math.Max (0, bottom - top + under));
+				var scroll = view as UIScrollView;
+				if (scroll != null && under > 0) {
+					scroll.ContentInset = new UIEdgeInsets (under, 0, scroll.ContentInset.Bottom, 0);
+					scroll.ContentOffset = new PointF (0, -under);
+				}
 				view.LayoutIfNeeded ();
 			}
 			if (navigationBar.Superview != container)

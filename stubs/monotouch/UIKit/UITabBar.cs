@@ -16,7 +16,13 @@ namespace MonoTouch.UIKit
 		{
 		}
 
-		public bool Translucent { get; set; }
+		// Bars are translucent unless told otherwise, as in UIKit.
+		bool translucent = true;
+
+		public bool Translucent {
+			get { return translucent; }
+			set { translucent = value; }
+		}
 
 		public UIColor BarTintColor { get; set; }
 

@@ -72,7 +72,12 @@ namespace MonoTouch.UIKit
 				var view = selected.View;
 				if (view.Superview != container)
 					container.InsertSubviewBelow (view, tabBar);
-				view.Frame = new RectangleF (0, 0, bounds.Width, Math.Max (0, bounds.Height - height));
+				// Under a translucent bar the view reaches the bottom; a scroll view is then inset by the bar.
+				var under = tabBar.Translucent && (selected.EdgesForExtendedLayout & UIRectEdge.Bottom) != 0 ? height : 0;
+				view.Frame = new RectangleF (0, 0, bounds.Width, Math.Max (0, bounds.Height - height + under));
+				var scroll = view as UIScrollView;
+				if (scroll != null && under > 0)
+					scroll.ContentInset = new UIEdgeInsets (scroll.ContentInset.Top, 0, under, 0);
 				view.LayoutIfNeeded ();
 			}
 		}

@@ -114,7 +114,7 @@ namespace MonoTouch.UIKit
 			}
 		}
 
-		// The content view leaves room for an accessory and for the table's separator line (half a point);
+		// The content view leaves room for an accessory and for the separator line (half a point) unless the table has none;
 		// the labels are placed as the style places them.
 		public override void LayoutSubviews ()
 		{
@@ -122,7 +122,7 @@ namespace MonoTouch.UIKit
 			var bounds = Bounds;
 			var accessory = AccessoryView != null ? AccessoryView.Frame.Width + 15 : Accessory != UITableViewCellAccessory.None ? 33 : 0;
 			var table = Superview as UITableView;
-			var separator = table != null && table.SeparatorStyle != UITableViewCellSeparatorStyle.None ? 0.5f : 0;
+			var separator = table == null || table.SeparatorStyle != UITableViewCellSeparatorStyle.None ? 0.5f : 0;
 			ContentView.Frame = new RectangleF (0, 0, Math.Max (0, bounds.Width - accessory), Math.Max (0, bounds.Height - separator));
 			if (AccessoryView != null) {
 				if (AccessoryView.Superview != this)
@@ -138,34 +138,43 @@ namespace MonoTouch.UIKit
 				x += size.Width + 15;
 			}
 			var width = Math.Max (0, content.Width - x - 15);
+			// The labels of the detail styles take their text's size, centred vertically, as in UIKit.
+			var text = Fit (textLabel, width);
+			var detail = Fit (detailTextLabel, width);
 			switch (style) {
 			case UITableViewCellStyle.Subtitle:
-				var textHeight = textLabel == null ? 0 : textLabel.SizeThatFits (SizeF.Empty).Height;
-				var detailHeight = detailTextLabel == null ? 0 : detailTextLabel.SizeThatFits (SizeF.Empty).Height;
-				var top = (content.Height - textHeight - detailHeight) / 2;
-				if (textLabel != null)
-					textLabel.Frame = new RectangleF (x, top, width, textHeight);
-				if (detailTextLabel != null)
-					detailTextLabel.Frame = new RectangleF (x, top + textHeight, width, detailHeight);
+				var top = (content.Height - text.Height - detail.Height) / 2;
+				Place (textLabel, x, top, text);
+				Place (detailTextLabel, x, top + text.Height, detail);
 				break;
 			case UITableViewCellStyle.Value1:
-				var detailWidth = detailTextLabel == null ? 0 : Math.Min (width, detailTextLabel.SizeThatFits (SizeF.Empty).Width);
-				if (textLabel != null)
-					textLabel.Frame = new RectangleF (x, 0, Math.Max (0, width - detailWidth), content.Height);
-				if (detailTextLabel != null)
-					detailTextLabel.Frame = new RectangleF (x + width - detailWidth, 0, detailWidth, content.Height);
+				Place (textLabel, x, (content.Height - text.Height) / 2, new SizeF (Math.Min (text.Width, width - detail.Width), text.Height));
+				Place (detailTextLabel, x + width - detail.Width, (content.Height - detail.Height) / 2, detail);
 				break;
 			case UITableViewCellStyle.Value2:
-				if (textLabel != null)
-					textLabel.Frame = new RectangleF (x, 0, 67, content.Height);
-				if (detailTextLabel != null)
-					detailTextLabel.Frame = new RectangleF (x + 73, 0, Math.Max (0, width - 73), content.Height);
+				Place (textLabel, x, (content.Height - text.Height) / 2, new SizeF (91, text.Height));
+				detail = Fit (detailTextLabel, width - 97);
+				Place (detailTextLabel, x + 97, (content.Height - detail.Height) / 2, detail);
 				break;
 			default:
 				if (textLabel != null)
 					textLabel.Frame = new RectangleF (x, 0, width, content.Height);
 				break;
 			}
+		}
+
+		static SizeF Fit (UILabel label, float width)
+		{
+			if (label == null)
+				return SizeF.Empty;
+			var size = label.SizeThatFits (SizeF.Empty);
+			return new SizeF (Math.Max (0, Math.Min (size.Width, width)), size.Height);
+		}
+
+		static void Place (UILabel label, float x, float y, SizeF size)
+		{
+			if (label != null)
+				label.Frame = new RectangleF (new PointF (x, y), size);
 		}
 	}
 }

@@ -124,10 +124,16 @@ namespace MonoTouch.UIKit
 			var app = UIApplication.SharedApplication;
 			if (app == null)
 				return 0;
+			return Math.Max (0, app.StatusBarFrame.Height - WindowY (view));
+		}
+
+		// How far down the window a view's top is.
+		internal static float WindowY (UIView view)
+		{
 			float top = 0;
 			for (var v = view; v != null && !(v is UIWindow); v = v.Superview)
 				top += v.Frame.Y;
-			return Math.Max (0, app.StatusBarFrame.Height - top);
+			return top;
 		}
 
 		T FindAncestor<T> () where T : UIViewController
@@ -169,8 +175,7 @@ namespace MonoTouch.UIKit
 			}
 		}
 
-		// Views are laid out below a navigation bar and above tab bars and toolbars, so only the status bar
-		// can cover the top of a view.
+		// The guides are as long as the bars (or the status bar) cover the view's top and bottom.
 		public IUILayoutSupport TopLayoutGuide {
 			get {
 				if (topLayoutGuide == null)
@@ -203,10 +208,13 @@ namespace MonoTouch.UIKit
 
 		public float Length {
 			get {
-				if (!Top)
-					return 0;
+				var view = Controller.View;
+				if (!Top) {
+					var tab = Controller.TabBarController;
+					return tab == null ? 0 : Math.Max (0, UIViewController.WindowY (view) + view.Frame.Height - UIViewController.WindowY (tab.TabBar));
+				}
 				var nav = Controller.NavigationController;
-				return nav != null && !nav.NavigationBarHidden ? 0 : UIViewController.StatusBarCover (Controller.View);
+				return nav != null && !nav.NavigationBarHidden ? Math.Max (0, nav.NavigationBar.Frame.Bottom - view.Frame.Y) : UIViewController.StatusBarCover (view);
 			}
 		}
 	}

@@ -104,6 +104,8 @@ namespace MonoTouch.UIKit
 
 	public class UIVisualEffectView : UIView
 	{
+		UIView contentView;
+
 		public UIVisualEffectView ()
 		{
 		}
@@ -118,5 +120,16 @@ namespace MonoTouch.UIKit
 		}
 
 		public UIVisualEffect Effect { get; set; }
+
+		// Made on first use, filling the view.
+		public UIView ContentView {
+			get {
+				if (contentView == null) {
+					contentView = new UIView (Bounds) { AutoresizingMask = UIViewAutoresizing.FlexibleWidth | UIViewAutoresizing.FlexibleHeight };
+					AddSubview (contentView);
+				}
+				return contentView;
+			}
+		}
 	}
 }
