@@ -134,6 +134,24 @@ namespace MonoTouch.Design.Tests
 		}
 
 		[Fact]
+		public void TranslucentBarsLeaveTheViewUnderThemAndXcodeElementNamesParse ()
+		{
+			var controller = Session ("render-bars");
+			var storyboard = (Storyboard) controller.LoadFullXml (TestEnvironment.Document ("Bars.storyboard"));
+			var results = RenderResult.Collect (storyboard).Where (r => r.Id != null).ToDictionary (r => r.Id);
+			// Under a translucent navigation bar the root view keeps its place and size, and the bar draws over it.
+			Assert.Equal (Rect (0, 0, 600, 600), results ["8bC-Xf-vdC"].Frame);
+			AssertColor (0xf7f7f7, Pixel (results ["BYZ-38-t0r"].RenderedImage, 5, 30));
+			// Xcode writes a long-press recognizer as pongPressGestureRecognizer.
+			Assert.IsType<UILongPressGestureRecognizer> (controller.RootContext.Cache ["Lp2-Ty-4Ui"]);
+			// A visual effect view's content view and its subviews are parsed onto the effect view's own content view.
+			Assert.Null (results ["Ve1-Vw-6Hj"].Error);
+			Assert.Null (results ["Ve3-Lb-8Kl"].Error);
+			Assert.Equal (Rect (8, 8, 100, 21), results ["Ve3-Lb-8Kl"].Frame);
+			Assert.NotNull (results ["Ve3-Lb-8Kl"].RenderedImage);
+		}
+
+		[Fact]
 		public void LoadOptimisedXmlRendersTheGivenScenesInInputOrder ()
 		{
 			var controller = Session ("render-optimised");
