@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms' Forms class in the Xamarin.Forms iOS platform assembly: Init records that Forms was initialised.
+// Stand-in for the Forms class of the Forms iOS platform assembly: Init records that Forms was initialised.
 namespace Xamarin.Forms
 {
 	public static class Forms

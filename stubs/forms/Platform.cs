@@ -1,4 +1,4 @@
-// Stand-in for the Xamarin.Forms iOS Platform class: it can only be created once Forms.Init has run.
+// Stand-in for the Platform class of the Forms iOS platform assembly: it can only be created once Forms.Init has run.
 using System;
 
 namespace Xamarin.Forms.Platform.iOS
@@ -8,7 +8,7 @@ namespace Xamarin.Forms.Platform.iOS
 		internal Platform ()
 		{
 			if (!Forms.IsInitialized)
-				throw new InvalidOperationException ("You MUST call Xamarin.Forms.Forms.Init (); prior to using it.");
+				throw new InvalidOperationException ("Forms.Init has not run, so there is no platform yet");
 		}
 	}
 }

@@ -5,7 +5,7 @@ using System.Reflection;
 namespace Xamarin.Forms.Previewer
 {
 	/// <summary>
-	/// Finds the Xamarin.Forms platform assembly, initialises Forms and creates the platform.
+	/// Finds the Forms platform assembly, initialises Forms and creates the platform.
 	/// </summary>
 	public abstract class XamarinFormsLoader
 	{
