@@ -329,14 +329,13 @@ namespace MonoTouch.Design.Server {
 		{
 			object result = null;
 			ParseContext ctx;
-			if (rootContext == null) {
+			// A full load makes the root context first; every load, full or not, parses in a context
+			// that carries the views to hide.
+			if (rootContext == null)
 				rootContext = CreateParseContext(xml);
-				ctx = rootContext;
-			} else {
-				ctx = new ParseContext (rootContext, xml, viewsToHide: viewsToHide) {
-					IsRoot = true
-				};
-			}
+			ctx = new ParseContext (rootContext, xml, viewsToHide: viewsToHide) {
+				IsRoot = true
+			};
 
 			// Cached state from a previous load must not leak into this parse.
 			ctx.Cache.Clear ();

@@ -49,8 +49,10 @@ namespace MonoTouch.Design.Tests
 		public void LoadFullXmlAnswersFramesImagesAndErrorsForEveryObject ()
 		{
 			var document = TestEnvironment.Document ("Main.storyboard");
-			var storyboard = (Storyboard) Session ("render-full").LoadFullXml (document);
+			var storyboard = (Storyboard) Session ("render-full").LoadFullXml (document, viewsToHide: new [] { "MAI-rd-001" });
 			var results = RenderResult.Collect (storyboard);
+			// A view the designer asks to hide is drawn at alpha 0.
+			Assert.Equal (0, ((UIView) ((ProxiedView) storyboard.FindById ("MAI-rd-001")).ProxiedObject).Alpha);
 			var byId = results.Where (r => r.Id != null).ToDictionary (r => r.Id);
 
 			foreach (var element in document.Descendants ().Where (e => e.Attribute ("id") != null)) {
