@@ -270,8 +270,20 @@ namespace MonoTouch.Design
 			var model = context.ModelObject;
 			foreach (var attribute in element.Attributes ().ToArray ())
 				ParseMember (MemberContext (context, attribute), model, result);
-			foreach (var child in element.Elements ().ToArray ())
+			foreach (var child in element.Elements ().OrderBy (VariationRank).ToArray ())
 				ParseMember (MemberContext (context, child), model, result);
+		}
+
+		/// <summary>
+		/// Variations come after the other children, the least specific first, so the most specific
+		/// one that applies has the last word.
+		/// </summary>
+		static int VariationRank (XElement child)
+		{
+			SizeClass sizeClass;
+			if (child.Name.LocalName != "variation" || !SizeClassExtensions.TryParseVariationKey ((string) child.Attribute ("key"), out sizeClass))
+				return 0;
+			return 1 + sizeClass.Specificity ();
 		}
 
 		/// <summary>

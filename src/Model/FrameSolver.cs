@@ -25,7 +25,7 @@ namespace MonoTouch.Design
 		public RectangleF Solve ()
 		{
 			var id = view.Id;
-			foreach (var c in view.GetAffectingConstraints ()) {
+			foreach (var c in view.GetAffectingConstraints ().OrderBy (k => Rank (k, id))) {
 				if (c.FirstItem == c.SecondItem)
 					continue;
 				float? value;
@@ -39,7 +39,7 @@ namespace MonoTouch.Design
 					var other = GetValue (c.FirstItem, c.FirstAttribute);
 					value = c.Multiplier == 0 ? null : (other - c.Constant) / c.Multiplier;
 				}
-				if (value.HasValue)
+				if (value.HasValue && !IsDetermined (attribute))
 					Assign (attribute, value.Value);
 			}
 
@@ -49,6 +49,63 @@ namespace MonoTouch.Design
 			float x = left ?? (right.HasValue ? right.Value - w : centerX.HasValue ? centerX.Value - w / 2 : frame.X);
 			float y = top ?? (bottom.HasValue ? bottom.Value - h : centerY.HasValue ? centerY.Value - h / 2 : frame.Y);
 			return new RectangleF (x, y, w, h);
+		}
+
+		/// <summary>
+		/// Required constraints come before optional ones, and those placing the view before those
+		/// placing a sibling by it (whose frame may not be laid out yet); a constraint only sets
+		/// what the ones before it left open.
+		/// </summary>
+		int Rank (Constraint c, string id)
+		{
+			bool placesSibling = c.FirstItem != id && superview != null && superview.Subviews.Any (s => s.Id == c.FirstItem);
+			return (placesSibling ? 2 : 0) + (c.Priority < 1000 ? 1 : 0);
+		}
+
+		bool IsDetermined (LayoutAttribute attribute)
+		{
+			int slot;
+			bool vertical;
+			if (!GetSlot (attribute, out slot, out vertical))
+				return true;
+			var axis = vertical ? new [] { top, bottom, centerY, height } : new [] { left, right, centerX, width };
+			return axis [slot].HasValue || axis.Count (v => v.HasValue) >= 2;
+		}
+
+		/// <summary>
+		/// Where an attribute goes on its axis: 0 the leading or top edge, 1 the trailing or
+		/// bottom edge, 2 the centre, 3 the size.
+		/// </summary>
+		static bool GetSlot (LayoutAttribute attribute, out int slot, out bool vertical)
+		{
+			vertical = false;
+			switch (attribute) {
+			case LayoutAttribute.Left:
+			case LayoutAttribute.Leading:
+			case LayoutAttribute.LeftMargin:
+			case LayoutAttribute.LeadingMargin: slot = 0; return true;
+			case LayoutAttribute.Right:
+			case LayoutAttribute.Trailing:
+			case LayoutAttribute.RightMargin:
+			case LayoutAttribute.TrailingMargin: slot = 1; return true;
+			case LayoutAttribute.CenterX:
+			case LayoutAttribute.CenterXWithinMargins: slot = 2; return true;
+			case LayoutAttribute.Width: slot = 3; return true;
+			}
+			vertical = true;
+			switch (attribute) {
+			case LayoutAttribute.Top:
+			case LayoutAttribute.TopMargin:
+			case LayoutAttribute.FirstBaseline: slot = 0; return true;
+			case LayoutAttribute.Bottom:
+			case LayoutAttribute.BottomMargin:
+			case LayoutAttribute.Baseline: slot = 1; return true;
+			case LayoutAttribute.CenterY:
+			case LayoutAttribute.CenterYWithinMargins: slot = 2; return true;
+			case LayoutAttribute.Height: slot = 3; return true;
+			}
+			slot = -1;
+			return false;
 		}
 
 		void Assign (LayoutAttribute attribute, float value)

@@ -142,5 +142,32 @@ namespace MonoTouch.Design.Tests
 			Assert.Equal ("20", (string) label.GetVariation (controller.SizeClass).Element ("rect").Attribute ("x"));
 			Assert.Equal (new SizeF (400, 800), ((Scene) compact.FindById ("MAI-sc-001")).Frame.Size);
 		}
+
+		[Fact]
+		public void FramesFollowTheMostSpecificVariationAndTheStrongerConstraints ()
+		{
+			var document = XElement.Parse (@"<document type='com.apple.InterfaceBuilder3.CocoaTouch.Storyboard.XIB' version='3.0' useAutolayout='YES' useTraitCollections='YES' initialViewController='Vc1-aa-001'><scenes><scene sceneID='Sc1-aa-001'><objects>
+<viewController id='Vc1-aa-001' sceneMemberID='viewController'><view key='view' id='Rv1-aa-001'><rect key='frame' x='0.0' y='0.0' width='600' height='600'/><subviews>
+<view translatesAutoresizingMaskIntoConstraints='NO' id='Vv1-aa-001'><rect key='frame' x='250' y='280' width='100' height='40'/>
+<constraints><constraint firstAttribute='width' constant='100' id='Cw1-aa-001'/><constraint firstAttribute='height' constant='40' id='Ch1-aa-001'/></constraints>
+<variation key='heightClass=compact-widthClass=compact'><rect key='frame' x='150' y='180' width='100' height='40'/></variation>
+<variation key='widthClass=compact'><rect key='frame' x='150' y='280' width='100' height='40'/></variation></view>
+<view translatesAutoresizingMaskIntoConstraints='NO' id='Ww1-aa-001'><rect key='frame' x='250' y='330' width='100' height='40'/>
+<constraints><constraint firstAttribute='width' constant='100' id='Cw2-aa-001'/><constraint firstAttribute='height' constant='40' id='Ch2-aa-001'/></constraints></view></subviews>
+<constraints><constraint firstItem='Vv1-aa-001' firstAttribute='centerX' secondItem='Rv1-aa-001' secondAttribute='centerX' id='Cx1-aa-001'/>
+<constraint firstItem='Vv1-aa-001' firstAttribute='centerY' secondItem='Rv1-aa-001' secondAttribute='centerY' id='Cy1-aa-001'/>
+<constraint firstItem='Ww1-aa-001' firstAttribute='top' secondItem='Vv1-aa-001' secondAttribute='bottom' constant='10' id='Ct2-aa-001'/>
+<constraint firstItem='Ww1-aa-001' firstAttribute='leading' secondItem='Rv1-aa-001' secondAttribute='leading' constant='10' priority='750' id='Cl2-aa-001'/>
+<constraint firstItem='Ww1-aa-001' firstAttribute='centerX' secondItem='Rv1-aa-001' secondAttribute='centerX' id='Cx2-aa-001'/></constraints></view></viewController>
+</objects></scene></scenes></document>");
+			var controller = RenderTests.Session ("parse-variation-order");
+			controller.SizeClass = SizeClass.HeightCompact | SizeClass.WidthCompact;
+			var storyboard = (Storyboard) controller.LoadFullXml (document, true);
+
+			// The compact-compact frame wins over the compact-width one written after it; a required
+			// centre wins over an optional leading, and a sibling placed below does not move its anchor.
+			Assert.Equal (new RectangleF (150, 180, 100, 40), ((ProxiedView) storyboard.FindById ("Vv1-aa-001")).Frame);
+			Assert.Equal (new RectangleF (150, 230, 100, 40), ((ProxiedView) storyboard.FindById ("Ww1-aa-001")).Frame);
+		}
 	}
 }
