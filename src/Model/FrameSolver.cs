@@ -205,11 +205,14 @@ namespace MonoTouch.Design
 		}
 
 		/// <summary>
-		/// Layout margins: 16 points for a controller's root view, 8 for other views.
+		/// Layout margins: for a controller's root view 20 points when it is as wide as the largest
+		/// phone or wider (the 600-point canvas among them), else 16; 8 for other views.
 		/// </summary>
 		static float GetMargin (ProxiedView v)
 		{
-			return v.Parent is ProxiedViewController ? 16 : 8;
+			if (v.Parent is ProxiedViewController)
+				return v.Frame.Width >= 414 ? 20 : 16;
+			return 8;
 		}
 	}
 }
