@@ -24,8 +24,8 @@ namespace MonoTouch.Design {
                 Assign = 0,
                 RetainNonatomic = 0x01,
                 CopyNonatomic = 0x03,
-                Retain = 1401,
-                Copy = 1403,
+                Retain = 0x301,
+                Copy = 0x303,
         }
 
         [DllImport(LIB_OBJC, EntryPoint="objc_setAssociatedObject")]
@@ -297,12 +297,12 @@ namespace MonoTouch.Design {
         }
 
         /// <summary>
-        /// First builds a color from the three RGB components alone, then makes a copy with Item4
-        /// as the alpha.
+        /// First builds an opaque color from the RGB components, then makes a copy with Item4 as
+        /// the alpha.
         /// </summary>
         public static CGColor ToCGColor (this Tuple<float, float, float, float> color)
         {
-                var values = new float[] { color.Item1, color.Item2, color.Item3 };
+                var values = new float[] { color.Item1, color.Item2, color.Item3, 1.0f };
                 var colorWOAlpha = new CGColor (CGColorSpace.CreateGenericRgb (), values);
                 return new CGColor (colorWOAlpha, color.Item4);
         }

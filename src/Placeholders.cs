@@ -132,8 +132,8 @@ namespace MonoTouch.Design
                 context.SetFillColor (backgroundColor);
                 context.FillRect (bounds);
                 if (NativeExtensions.ApplicationUsesLegacyUI) {
-                    // The colour array holds only three components.
-                    var black = new CGColor (CGColorSpace.CreateGenericRgb (), new [] { 0.0f, 0.0f, 0.0f });
+                    // An RGB colour takes four components, the last being alpha.
+                    var black = new CGColor (CGColorSpace.CreateGenericRgb (), new [] { 0.0f, 0.0f, 0.0f, 1.0f });
                     context.SetStrokeColor (black);
                     context.SetLineWidth (10);
                     // Growing the rect by 10 on each side pushes the stroke outside the drawn

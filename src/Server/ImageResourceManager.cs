@@ -51,6 +51,12 @@ namespace MonoTouch.Design.Server
 				// read here without a null check.
 				img = current.GetImage (ns.ToString ());
 			}
+			// An init consumes its receiver and returns a retained object, so the registered image
+			// takes the receiver's place.
+			if (img != null && sel == Selector.GetHandle ("initWithContentsOfFile:")) {
+				Messaging.void_objc_msgSend (id, NativeExtensions.Selectors.release.Handle);
+				Messaging.IntPtr_objc_msgSend (img.Handle, Selector.GetHandle ("retain"));
+			}
 			// Returning the registered handle skips the original loader entirely; a null name
 			// always goes to the original.
 			return img != null? img.Handle : original (id, sel, name);

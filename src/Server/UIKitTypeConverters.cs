@@ -105,9 +105,9 @@ namespace MonoTouch.Design.Server
 
 				// This packs the channels as AARRGGBB, e.g. opaque red gives 0xffff0000.
 				int val = (a << 24) + (r << 16) + (g << 8) + b;
-				// At zero alpha, "x6" still prints the packed value. A fully transparent colour
-				// loses its alpha digits and reads back as opaque unless forceAlpha is set.
-				if(a > 0 || forceAlpha)
+				// Any transparency, a fully transparent colour too, is written with its alpha
+				// digits. For an opaque colour "x6" still prints all eight, the first two "ff".
+				if(a < 255 || forceAlpha)
 					return "#" + val.ToString("x8");
 				else
 					return "#" + val.ToString("x6");

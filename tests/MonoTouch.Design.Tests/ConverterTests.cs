@@ -24,6 +24,7 @@ namespace MonoTouch.Design.Tests
 			// Colours: AARRGGBB hex (six digits read as opaque), pattern system colours by name, black for nothing.
 			var red = RoundTrip (UIColor.FromRGBA (1f, 0f, 0f, 0.5f), "#7fff0000");
 			Assert.Equal ("#7fff0000", UIColorConverter.ColorToString (red));
+			Assert.Equal ("#00ff0000", UIColorConverter.ColorToString (RoundTrip (UIColor.FromRGBA (1f, 0f, 0f, 0f), "#00ff0000")));
 			Assert.Equal ("#ff00ff00", UIColorConverter.ColorToString (UIColorConverter.StringToColor ("00ff00")));
 			Assert.Equal ("#ff000000", BaseUIKitTypeConverter.ToString<UIColor> (UIColor.DarkTextColor));
 			var textured = RoundTrip (UIColor.ScrollViewTexturedBackgroundColor, "scrollViewTexturedBackgroundColor");
