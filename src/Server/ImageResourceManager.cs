@@ -89,14 +89,15 @@ namespace MonoTouch.Design.Server
 		public void RegisterAssembly (Assembly asm)
 		{
 			foreach (var name in asm.GetManifestResourceNames ()) {
-				// Only resources carrying the prefix are images; everything else in the manifest
-				// is ignored.
+				// Only resources carrying the prefix are bundle content; everything else in the
+				// manifest is ignored, and so is content that is no image.
 				if (!name.StartsWith (ASM_RESOURCE_PREFIX))
 					continue;
 				string imageName = UnescapeMangledResource (name.Substring (ASM_RESOURCE_PREFIX.Length));
 				using (var stream = asm.GetManifestResourceStream (name)) {
 					var image = stream.ToImage ();
-					SetImage (imageName, image);
+					if (image != null)
+						SetImage (imageName, image);
 				}
 			}
 		}

@@ -528,10 +528,10 @@ namespace MonoTouch.Design.Server {
 			}
 
 			var fontInfo = new FontLibrary.FontInfo();
-			fontInfo.FontFamily = cgFont.FullName;
+			fontInfo.FontFamily = UIFont.FromName (cgFont.PostScriptName, UIFonts.SystemFontSize)?.FamilyName;
 			fontInfo.AvailableStyles = UIFont.FontNamesForFamilyName (fontInfo.FontFamily);
-			// The family is looked up by the font's full name first, then by its PostScript name.
-			// If neither lookup returns styles, the result is null.
+			// The family is looked up by the registered face's own family name first, then by its
+			// PostScript name. If neither lookup returns styles, the result is null.
 			if (fontInfo.AvailableStyles.Any ())
 				return fontInfo;
 

@@ -95,6 +95,10 @@ namespace MonoTouch.Design.Tests
 			Assert.Same (controller.Session.FontLibrary, controller.FontLibrary);
 			Assert.Equal (new [] { "DejaVuSans" }, UIFont.FontNamesForFamilyName ("DejaVu Sans"));
 			Assert.Equal ("DejaVu Sans", UIFont.FromName ("DejaVuSans", 12).FamilyName);
+
+			// A face other than the family's plain one joins the user fonts under its family.
+			controller.PostResources (new ImageResource { Type = ImageResource.ResourceType.Font, ResourceName = "DejaVuSans-Bold.ttf", Content = File.ReadAllBytes (FontPath.Replace (".ttf", "-Bold.ttf")) });
+			Assert.Contains (controller.FontLibrary.UserFonts, f => f.FontFamily == "DejaVu Sans" && f.AvailableStyles.Contains ("DejaVuSans-Bold"));
 		}
 
 		[Fact]
