@@ -45,6 +45,15 @@ namespace MonoTouch.Design
 			return new SizeF (parts [0].Trim ().ToDesignerFloat (), parts [1].Trim ().ToDesignerFloat ());
 		}
 
+		/// <summary>
+		/// Reads a constraint's multiplier, a number or a ratio such as "16:9".
+		/// </summary>
+		public static float ToDesignerMultiplier (this string value)
+		{
+			var parts = value.Split (':');
+			return parts.Length == 2 ? parts [0].ToDesignerFloat () / parts [1].ToDesignerFloat () : value.ToDesignerFloat ();
+		}
+
 		public static string ToDesignerString (this float value)
 		{
 			return value.ToString (CultureInfo.InvariantCulture);

@@ -461,7 +461,7 @@ namespace MonoTouch.Design
 			// The constant is read for the document's current size class, if any, falling back to
 			// 0.
 			var constant 		= element.AttributeOrDefault ("constant", sizeClass, "0").ToDesignerFloat ();
-			var multiplier 		= element.AttributeOrDefault ("multiplier", "1").ToDesignerFloat ();
+			var multiplier 		= element.AttributeOrDefault ("multiplier", "1").ToDesignerMultiplier ();
 			var firstAttribute 	= element.AttributeOrDefault ("firstAttribute", "NoAttribute").ToDesignerEnum<NSLayoutAttribute> ();
 			var secondAttribute	= element.AttributeOrDefault ("secondAttribute", "NoAttribute").ToDesignerEnum<NSLayoutAttribute> ();
 			var relation 		= element.AttributeOrDefault ("relation", "Equal").ToDesignerEnum<NSLayoutRelation> ();

@@ -760,6 +760,7 @@ namespace MonoTouch.Design
 				secondAttr,
 				constraint.Multiplier,
 				constraint.Constant);
+			nsniewConstraint.Priority = constraint.Priority;
 			constraint.ProxiedObject = nsniewConstraint;
 			return nsniewConstraint;
 		}

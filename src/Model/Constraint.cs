@@ -45,12 +45,7 @@ namespace MonoTouch.Design
 		public float Multiplier {
 			get {
 				var text = Attribute ("multiplier");
-				if (string.IsNullOrEmpty (text))
-					return 1;
-				var parts = text.Split (':');
-				if (parts.Length == 2)
-					return parts [0].ToDesignerFloat () / parts [1].ToDesignerFloat ();
-				return text.ToDesignerFloat ();
+				return string.IsNullOrEmpty (text) ? 1 : text.ToDesignerMultiplier ();
 			}
 		}
 

@@ -55,6 +55,11 @@ namespace MonoTouch.Design.Tests
 			Assert.Equal ("MAI-tg-001", toGuide.SecondItem);
 			Assert.Equal (LayoutAttribute.Bottom, toGuide.SecondAttribute);
 			Assert.Equal (8, toGuide.Constant);
+			Assert.Equal (750, ((NSLayoutConstraint) toGuide.ProxiedObject).Priority);
+			// An aspect ratio, written as a ratio, gives a native constraint.
+			var aspect = ((ProxiedView) storyboard.FindById ("MAI-cr-001")).Constraints.Single ();
+			Assert.Null (aspect.Error);
+			Assert.NotNull (aspect.ProxiedObject);
 			var width = ((ProxiedView) storyboard.FindById ("MAI-cf-001")).Constraints.Last ();
 			Assert.Equal ("MAI-cf-001", width.FirstItem);
 			Assert.Equal (200, width.Constant);
