@@ -200,14 +200,14 @@ namespace MonoTouch.Design
             string customClassString = context.AsXElement.AttributeOrDefault("customClass", null);
 			if (!string.IsNullOrWhiteSpace(customClassString))
 				type = ((CustomClassManager)context.CustomClassManager).ToType(customClassString);
-			Type type2;
-			if (!ServerTypeSystem.XmlTypeToClrType (context.LocalName, out type2, context.IsWatchKitStoryboard)) {
+			Type elementType;
+			if (!ServerTypeSystem.XmlTypeToClrType (context.LocalName, out elementType, context.IsWatchKitStoryboard)) {
 				result = null;
 				return false;
 			}
 
 			if (type == null)
-				type = type2;
+				type = elementType;
 
 			return ParseFromXml (context, type, out result);
 		}
@@ -431,9 +431,9 @@ namespace MonoTouch.Design
 			var viewObj = view.ProxiedObject as UIView;
 			// The position is captured before layout and restored at the end, so laying out a
 			// standalone view changes only its size on the canvas.
-			PointF fastPath = view.Frame.Location;
+			PointF originalLocation = view.Frame.Location;
 			if (viewObj != null) {
-				fastPath = new PointF (viewObj.Frame.Location.X, viewObj.Frame.Location.Y);
+				originalLocation = new PointF (viewObj.Frame.Location.X, viewObj.Frame.Location.Y);
 			}
 			
 			Renderer.Preflight (view);
@@ -488,7 +488,7 @@ namespace MonoTouch.Design
 			RefreshSizeProperties (view);
 			// The captured position is put back into the model frame, keeping only the newly
 			// measured size.
-			view.SetFrame (new RectangleF (fastPath, view.Frame.Size), false);
+			view.SetFrame (new RectangleF (originalLocation, view.Frame.Size), false);
 		
 			// If this object is constrained, don't directly change the 
 			// position of the frame, only change the size.  The position
@@ -496,7 +496,7 @@ namespace MonoTouch.Design
 			if (Constraint.HasConstraintsAffecting (view)) {
 				// For a constrained view the constrained frame keeps the captured position too, so
 				// the canvas does not move it on its own.
-				view.ConstrainedFrame = new RectangleF (fastPath, view.ConstrainedFrame.Size);
+				view.ConstrainedFrame = new RectangleF (originalLocation, view.ConstrainedFrame.Size);
 			}
 		}
 		
@@ -752,7 +752,7 @@ namespace MonoTouch.Design
 			context.Cache.TryGetValue (constraint.FirstItem, out item1);
 			context.Cache.TryGetValue (constraint.SecondItem, out item2);
 			
-			var nsniewConstraint = NSLayoutConstraint.Create (
+			var nativeConstraint = NSLayoutConstraint.Create (
 				(INativeObject)item1,
 				firstAttr,
 				constraint.Relation,
@@ -760,9 +760,9 @@ namespace MonoTouch.Design
 				secondAttr,
 				constraint.Multiplier,
 				constraint.Constant);
-			nsniewConstraint.Priority = constraint.Priority;
-			constraint.ProxiedObject = nsniewConstraint;
-			return nsniewConstraint;
+			nativeConstraint.Priority = constraint.Priority;
+			constraint.ProxiedObject = nativeConstraint;
+			return nativeConstraint;
 		}
 
 
@@ -863,7 +863,7 @@ namespace MonoTouch.Design
 		/// Creates the object for a resolved type. Unsupported types become error placeholders, or
 		/// null for gesture recognizers; any other unsupported type throws.
 		/// </summary>
-		static object InstantiateNativeObject (ParseContext context, Type type, CustomClassInfo cci = null)
+		static object InstantiateNativeObject (ParseContext context, Type type, CustomClassInfo customClass = null)
 		{
 			if (typeof (SCNView).IsAssignableFrom (type)) {
 				return new PlaceholderView("Scene Kit View", PlaceholderStyle.CenterView, type, null);
@@ -899,7 +899,7 @@ namespace MonoTouch.Design
 				type = typeof (DesignerStackView);
 
 			object nativeObject;
-			if (cci == null) {
+			if (customClass == null) {
 				// This is the case of a UIView that doesn't specified a custom class
 				nativeObject = Activator.CreateInstance (type);
 			} else {
@@ -1185,10 +1185,10 @@ namespace MonoTouch.Design
 				model.StatusBarFrame = frame.ToRectangleF ();
 			}
 
-			var wrapper = (UIViewController)model.ProxiedObject;
+			var viewController = (UIViewController)model.ProxiedObject;
 			// Guide lengths are read only once the view is loaded, so reading them does not force
 			// a load.
-			if (model.LayoutGuides != null && wrapper.IsViewLoaded) {
+			if (model.LayoutGuides != null && viewController.IsViewLoaded) {
 				foreach (var item in model.LayoutGuides) {
 					item.Length = ((IUILayoutSupport)item.ProxiedObject).Length;
 				}
@@ -1200,8 +1200,8 @@ namespace MonoTouch.Design
 			if (model is ProxiedWKInterfaceController) {
 				var wkInterface = (ProxiedWKInterfaceController)model;
 
-				var obj = wkInterface.NativeScrollView as UIScrollView;
-				var icColumnContentOffset = obj != null ? GetScrollViewContentOffset (obj) : 0;
+				var scrollView = wkInterface.NativeScrollView as UIScrollView;
+				var icColumnContentOffset = scrollView != null ? GetScrollViewContentOffset (scrollView) : 0;
 
 				foreach (var view in wkInterface.Subviews) {
 					FixFrameRelativeToScene (view, (UIView)view.ProxiedObject, context, startConstraintUpdatePhase, icColumnContentOffset);
@@ -1210,7 +1210,7 @@ namespace MonoTouch.Design
 
 			if (model is ProxiedNavigationController) {
 				var nc = (ProxiedNavigationController)model;
-				var navigationController = (UINavigationController)wrapper;
+				var navigationController = (UINavigationController)viewController;
 				if (nc.NavigationBar != null && !nc.NavigationBarHidden) {
 					FixFrameRelativeToScene (nc.NavigationBar, navigationController.NavigationBar, context, startConstraintUpdatePhase);
 				}
@@ -1223,21 +1223,21 @@ namespace MonoTouch.Design
 				RefreshFrames (((ProxiedTabBarController)model).TabBar, context, startConstraintUpdatePhase);
 			}
 			
-			if (model.TabBarItem != null && wrapper.TabBarController != null) {
-				FixFrameRelativeToScene (model.TabBarItem, wrapper.TabBarController.TabBar, context, startConstraintUpdatePhase);
+			if (model.TabBarItem != null && viewController.TabBarController != null) {
+				FixFrameRelativeToScene (model.TabBarItem, viewController.TabBarController.TabBar, context, startConstraintUpdatePhase);
 			}
 
-			if (model.NavigationItem != null && wrapper.NavigationController != null) {
+			if (model.NavigationItem != null && viewController.NavigationController != null) {
 				RefreshFrames (model.NavigationItem, context, startConstraintUpdatePhase);
 			}
 
-			var navigationController2 = wrapper.NavigationController ?? wrapper as UINavigationController;
-			if (navigationController2 != null) {
+			var toolbarNavigationController = viewController.NavigationController ?? viewController as UINavigationController;
+			if (toolbarNavigationController != null) {
 				if (model.ToolbarItems != null && model.ToolbarItems.Count > 0) {
-					((UIViewController)navigationController2).View.LayoutIfNeeded ();
-					RefreshFramesForBarSubviews (navigationController2.Toolbar, model.ToolbarItems.ToArray (), startConstraintUpdatePhase);
+					((UIViewController)toolbarNavigationController).View.LayoutIfNeeded ();
+					RefreshFramesForBarSubviews (toolbarNavigationController.Toolbar, model.ToolbarItems.ToArray (), startConstraintUpdatePhase);
 					foreach (var item in model.ToolbarItems) {
-						FixFrameRelativeToScene (item, navigationController2.Toolbar, context, startConstraintUpdatePhase);
+						FixFrameRelativeToScene (item, toolbarNavigationController.Toolbar, context, startConstraintUpdatePhase);
 					}
 				}
 			}
@@ -1334,17 +1334,17 @@ namespace MonoTouch.Design
 				}
 			}
 			else {
-				float contentOffset2 = 0;
+				float subviewContentOffset = 0;
 				var scroll = obj as UIScrollView;
 				if (scroll != null) {
-					contentOffset2 = GetScrollViewContentOffset (scroll);
+					subviewContentOffset = GetScrollViewContentOffset (scroll);
 					var contentSize = scroll.ContentSize;
 					// The content size is never smaller than the view's own frame on either axis.
 					view.ContentSize = new SizeF (Math.Max (view.Frame.Width, contentSize.Width), Math.Max (view.Frame.Height, contentSize.Height));
 				}
 
 				foreach (var v in view.Subviews) {
-					RefreshFrames (v, context, startConstraintUpdatePhase, contentOffset2);
+					RefreshFrames (v, context, startConstraintUpdatePhase, subviewContentOffset);
 					if (v is ProxiedNavigationItem && view is ProxiedNavigationBar) {
 						v.SetFrame (new RectangleF (PointF.Empty, view.GetFrame (startConstraintUpdatePhase).Size), startConstraintUpdatePhase);
 					}
@@ -1391,7 +1391,7 @@ namespace MonoTouch.Design
 							row++;
 						}
 						// The section frame is shifted down by the top content inset.
-						sectionRect.Y += contentOffset2;
+						sectionRect.Y += subviewContentOffset;
 						v.SetFrame (sectionRect, startConstraintUpdatePhase);
 						section++;
 					}
@@ -1527,9 +1527,9 @@ namespace MonoTouch.Design
 				if (context.ViewsToHide.Contains (context.ModelObject.Id))
 					objectAsView.Alpha = 0;
 
-				var isHidden = context.AsXElement.Attribute ("hidden");
-				if (isHidden != null) {
-					objectAsView.Hidden = TypeParser.ParseBool (isHidden);
+				var hiddenAttribute = context.AsXElement.Attribute ("hidden");
+				if (hiddenAttribute != null) {
+					objectAsView.Hidden = TypeParser.ParseBool (hiddenAttribute);
 					if (objectAsView.Hidden) {
 						objectAsView.Hidden = false;
 						objectAsView.Alpha = (objectAsView.Alpha *= .5f);
@@ -1552,8 +1552,8 @@ namespace MonoTouch.Design
 				// build a map of all of the properties and the exports
 				var props = new Dictionary<string, PropertyInfo> ();
 				foreach (var prop in result.GetType().GetProperties()) {
-					foreach (ExportAttribute expo in prop.GetCustomAttributes (typeof (ExportAttribute), true))
-						props [expo.Selector ?? prop.Name] = prop;
+					foreach (ExportAttribute export in prop.GetCustomAttributes (typeof (ExportAttribute), true))
+						props [export.Selector ?? prop.Name] = prop;
 				}
 				
 				foreach (var custom in userDefinedElement.Elements ("userDefinedRuntimeAttribute")) {
@@ -1771,14 +1771,14 @@ namespace MonoTouch.Design
 		{
 			var found = base.ParseElement (model, context);
 			
-			var item = (UINavigationBar)model.ProxiedObject;
+			var navigationBar = (UINavigationBar)model.ProxiedObject;
 			if (context.LocalName == "items") {
-				item.SetItems (((ProxiedView)model).Subviews.Select (s => (UINavigationItem)s.ProxiedObject).ToArray (), false);
+				navigationBar.SetItems (((ProxiedView)model).Subviews.Select (s => (UINavigationItem)s.ProxiedObject).ToArray (), false);
 			} else if (context.ElementKey == "titleTextAttributes") {
 				var subContext = context.CreateSubcontext ();
 				var titleTextAttributes = (UIStringAttributes)base.ParseCore (subContext);
 				if (titleTextAttributes != null)
-					item.TitleTextAttributes = titleTextAttributes;
+					navigationBar.TitleTextAttributes = titleTextAttributes;
 			}
 			else
 				return found;
@@ -1790,9 +1790,9 @@ namespace MonoTouch.Design
 		{
 			var found = base.ParseElement (model, context);
 			
-			var item = (UITabBar)model.ProxiedObject;
+			var tabBar = (UITabBar)model.ProxiedObject;
 			if (context.LocalName == "items") {
-				item.SetItems (((ProxiedView)model).Subviews.Select (s => (UITabBarItem)s.ProxiedObject).ToArray (), false);
+				tabBar.SetItems (((ProxiedView)model).Subviews.Select (s => (UITabBarItem)s.ProxiedObject).ToArray (), false);
 			}
 			
 			return found;
@@ -2088,7 +2088,7 @@ namespace MonoTouch.Design
 		{
 			var found = base.ParseElement (model, context);
 			
-			var t = (UISegmentedControl)model.ProxiedObject;
+			var segmentedControl = (UISegmentedControl)model.ProxiedObject;
 			var imageManager = ((SessionController)context.Controller).ImageResources;
 			if (context.LocalName == "segments") {
 				for (int i = 0; i < model.Subviews.Length; i++) {
@@ -2096,21 +2096,21 @@ namespace MonoTouch.Design
 					
 					// Insert a temporary title or image.  This will be replaced later
 					if (string.IsNullOrEmpty (segInfo.Image)) {
-						t.InsertSegment (segInfo.Title, i, false);
+						segmentedControl.InsertSegment (segInfo.Title, i, false);
 					} else {
 						var image = imageManager.GetImage (segInfo.Image) ?? ImageResourceManager.DrawPlaceholder (new SizeF (40, 40));
-						t.InsertSegment (image, i, false);
+						segmentedControl.InsertSegment (image, i, false);
 					}
 					
 					float width;
 					var widthStr = segInfo.Element.AttributeOrDefault ("width", null);
 					if (!string.IsNullOrEmpty (widthStr) && widthStr.ToDesignerFloatIfPossible (out width)) {
-						t.SetWidth (width, i);
+						segmentedControl.SetWidth (width, i);
 					}
 
 					var valueEl = segInfo.Element.ElementByKey ("contentOffset", null);
 					if (valueEl != null) {
-						t.SetContentOffset (new SizeF (valueEl.AttributeOrDefault ("width", "0").ToDesignerFloat (), valueEl.AttributeOrDefault ("height", "0").ToDesignerFloat ()), i);
+						segmentedControl.SetContentOffset (new SizeF (valueEl.AttributeOrDefault ("width", "0").ToDesignerFloat (), valueEl.AttributeOrDefault ("height", "0").ToDesignerFloat ()), i);
 					}
 				}
 	
@@ -2118,7 +2118,7 @@ namespace MonoTouch.Design
 				// segments element.
 				var selectedSegment = context.XObject.Parent.AttributeOrDefault ("selectedSegmentIndex", null);
 				if (selectedSegment != null) {
-					t.SelectedSegment = int.Parse (selectedSegment);
+					segmentedControl.SelectedSegment = int.Parse (selectedSegment);
 				}
 			} else
 				return found;
@@ -2162,12 +2162,12 @@ namespace MonoTouch.Design
 				return;
 			}
 
-			var obj = view as UIStackView;
+			var stackView = view as UIStackView;
 
-			if (obj != null) {
+			if (stackView != null) {
 				// Views often fail rendering if subviews are passed in that are already in a different superview
 				foreach (var v in model.Subviews.Select (s => (UIView)s.ProxiedObject))
-					obj.AddArrangedSubview (v);
+					stackView.AddArrangedSubview (v);
 			}
 		}
 		
@@ -2259,13 +2259,13 @@ namespace MonoTouch.Design
 		{
 			var found = base.ParseElement (model, context);
 
-			var date = ((ProxiedUiKitObject)model).ProxiedObject as UIDatePicker;
+			var datePicker = ((ProxiedUiKitObject)model).ProxiedObject as UIDatePicker;
 			// iOS6 will show the current date if date is not explicitly set.
 			// iOS7 might show the current date when it shouldn't so the "useCurrentDate" is introduced in iOS7
 			if (context.ElementKey == "date") {
 				// Show current date only in ios7 if useCurrentDate is true.
 				if (ServerParser.AtLeastiOS7 && !((ProxiedDatePicker)model).DontUseCurrentDate) return true;
-				if (date != null && date.Mode != UIDatePickerMode.CountDownTimer) return false;
+				if (datePicker != null && datePicker.Mode != UIDatePickerMode.CountDownTimer) return false;
 				return true;
 			}
 			// set useCurrentDate property to false
