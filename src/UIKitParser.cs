@@ -180,8 +180,7 @@ namespace MonoTouch.Design
 
 		protected override PropertyInfo XmlPropertyToClrProperty (object value, string localName)
 		{
-			var rv = ServerTypeSystem.XmlPropertyToClrProperty (value.GetType(), localName);
-			return rv;
+			return ServerTypeSystem.XmlPropertyToClrProperty (value.GetType(), localName);
 		}
 
 		protected override object XmlToEnum (Type enumType, string localName)
@@ -445,7 +444,7 @@ namespace MonoTouch.Design
 			if (context.Storyboard != null && view.Parent is Xib && view.HasSimulatedMetrics)
 				metrics = context.Storyboard.CalculateMetrics(view);
 			
-			Renderer.ApplyMetrics (metrics, (UIWindow)context.Window, view, view.ProxiedObject);
+			Renderer.ApplyMetrics (metrics, window, view, view.ProxiedObject);
 
 			if (viewObj != null) {
 				try {
@@ -569,9 +568,8 @@ namespace MonoTouch.Design
 				// those without one are dropped here.
 				IEnumerable<NSLayoutConstraint> constraints = view.Constraints
 					.Where (c => c.Installed && !IsLayoutGuideInvolvedIn (context, c))
-					.Select (c => new { c, s = c.ProxiedObject as NSLayoutConstraint })
-					.Where (a => a.s != null)
-					.Select (a => a.s);
+					.Select (c => c.ProxiedObject as NSLayoutConstraint)
+					.Where (c => c != null);
 				
 				if (parentController != null) {
 					constraints = constraints.Concat (view.Constraints
@@ -657,8 +655,8 @@ namespace MonoTouch.Design
 				// constraints are added, because the stack view places its arranged subviews.
 				if (model.Parent is ProxiedStackView) {
 					model.TemporaryConstraints = new NSLayoutConstraint [] { 
-						(viewObj.IntrinsicContentSize.Width == -1) ? alignWidth : null,
-						(viewObj.IntrinsicContentSize.Height == -1) ? alignHeight : null
+						(viewObj.IntrinsicContentSize.Width == UIView.NoIntrinsicMetric) ? alignWidth : null,
+						(viewObj.IntrinsicContentSize.Height == UIView.NoIntrinsicMetric) ? alignHeight : null
 					}.Where (t => t != null).ToArray ();
 				} else {
 					model.TemporaryConstraints = new NSLayoutConstraint [] { alignWidth, alignHeight }
@@ -964,7 +962,7 @@ namespace MonoTouch.Design
 				view is GLKView ? new GLKPlaceholderView( "GL View", PlaceholderStyle.CenterView ) :
 				view is SCNView ? new PlaceholderView( "Scene Kit View", PlaceholderStyle.CenterView, view.GetType(), view ) :
 				view is UIWindow ? new UIView() :
-				(object)view;
+				view;
 		}
 
 		protected override void ParseUnknownProperty (object result, ParseContext context)
@@ -986,7 +984,7 @@ namespace MonoTouch.Design
 			var views = bar.Subviews.Skip (bar.Subviews.Length - models.Length).ToArray ();
 			for (int i = 0; i < models.Length; i++) {
 				if (views [i] is FixedSpaceView) {
-					views [i].Frame = new RectangleF (0, 0, (float)((ProxiedBarButtonItem)models [i]).Width.GetValueOrDefault(), 0);
+					views [i].Frame = new RectangleF (0, 0, ((ProxiedBarButtonItem)models [i]).Width.GetValueOrDefault(), 0);
 				}
 			}
 			for (int i = 0; i < models.Length; i++) {
@@ -1035,7 +1033,7 @@ namespace MonoTouch.Design
 					);
 				}
 				models [i].SetFrame (viewObj.Frame.ToRectangleF (), startConstraintUpdatePhase);
-				((ProxiedUiKitObject)models [i]).ProxiedObject = ((ProxiedUiKitObject)models [i]).ProxiedObject ?? viewObj;
+				models [i].ProxiedObject = models [i].ProxiedObject ?? viewObj;
 			}
 		}
 		
@@ -1073,7 +1071,7 @@ namespace MonoTouch.Design
 			// apply metrics after the tab setup below.
 			if (model.IsWatchKitStoryboard) {
 				viewController.View.LayoutIfNeeded ();
-				Renderer.ApplyMetrics (metrics, (UIWindow)context.Window, model, viewController);
+				Renderer.ApplyMetrics (metrics, window, model, viewController);
 			}
 			Renderer.Preflight (model);
 			
@@ -1137,7 +1135,7 @@ namespace MonoTouch.Design
 			}
 			
 			if (!model.IsWatchKitStoryboard)
-				Renderer.ApplyMetrics (metrics, (UIWindow)context.Window, model, viewController);
+				Renderer.ApplyMetrics (metrics, window, model, viewController);
 
 			RefreshFrames (model, context, metrics, false);
 			
@@ -1181,8 +1179,7 @@ namespace MonoTouch.Design
 			if (metrics.StatusBar == null) {
 				model.StatusBarFrame = RectangleF.Empty;
 			} else {
-				var frame = UIApplication.SharedApplication.GetStatusBarFrame ();
-				model.StatusBarFrame = frame.ToRectangleF ();
+				model.StatusBarFrame = UIApplication.SharedApplication.GetStatusBarFrame ().ToRectangleF ();
 			}
 
 			var viewController = (UIViewController)model.ProxiedObject;
@@ -1234,7 +1231,7 @@ namespace MonoTouch.Design
 			var toolbarNavigationController = viewController.NavigationController ?? viewController as UINavigationController;
 			if (toolbarNavigationController != null) {
 				if (model.ToolbarItems != null && model.ToolbarItems.Count > 0) {
-					((UIViewController)toolbarNavigationController).View.LayoutIfNeeded ();
+					toolbarNavigationController.View.LayoutIfNeeded ();
 					RefreshFramesForBarSubviews (toolbarNavigationController.Toolbar, model.ToolbarItems.ToArray (), startConstraintUpdatePhase);
 					foreach (var item in model.ToolbarItems) {
 						FixFrameRelativeToScene (item, toolbarNavigationController.Toolbar, context, startConstraintUpdatePhase);
@@ -1300,28 +1297,28 @@ namespace MonoTouch.Design
 			}
 			
 			if (view is ProxiedTableView) {
-				var table = (UITableView)((ProxiedTableView)view).ProxiedObject;
+				var table = (UITableView)view.ProxiedObject;
 				if (table.TableFooterView is PlaceholderView) {
 					var frame = table.TableFooterView.Frame.ToRectangleF();
 					// A placeholder footer is stretched from its top to the table's bottom; any
 					// other footer is pinned flush to the table's bottom at x 0.
-					frame = new RectangleF(frame.X, frame.Y, frame.Width, ((UIView)table).Frame.Height - frame.Y);
+					frame = new RectangleF(frame.X, frame.Y, frame.Width, table.Frame.Height - frame.Y);
 					table.TableFooterView.Frame = frame;
 				}
 				else if (table.TableFooterView != null) {
 					var frame = table.TableFooterView.Frame;
 					frame.X = 0;
-					frame.Y = ((UIView)table).Frame.Height - table.TableFooterView.Frame.Height;
+					frame.Y = table.Frame.Height - table.TableFooterView.Frame.Height;
 					table.TableFooterView.Frame = frame;
 				}
 			}
 
 			if (view is ProxiedToolbar) {
-				RefreshFramesForBarSubviews ((UIToolbar)((ProxiedToolbar)view).ProxiedObject, view.Subviews, startConstraintUpdatePhase);
+				RefreshFramesForBarSubviews ((UIToolbar)view.ProxiedObject, view.Subviews, startConstraintUpdatePhase);
 			}
 			
 			if (view is ProxiedSegmentedControl) {
-				var segmentedControl = (UISegmentedControl)((ProxiedSegmentedControl)view).ProxiedObject;
+				var segmentedControl = (UISegmentedControl)view.ProxiedObject;
 				for (int i = 0; i < view.Subviews.Length; i++) {
 					var infoView = segmentedControl.GetInfoViewForSegment (i);
 					// Each segment model is bound to the container subview of the segmented
@@ -1400,7 +1397,7 @@ namespace MonoTouch.Design
 				
 			var collectionView = view as ProxiedCollectionView;
 			if (collectionView != null) {
-				var nativeCollectionView = (UICollectionView)((ProxiedCollectionView)view).ProxiedObject;
+				var nativeCollectionView = (UICollectionView)collectionView.ProxiedObject;
 				
 				// Cells are read as items of section 0 in model order; header and footer come from
 				// section 0 too.
@@ -1424,8 +1421,7 @@ namespace MonoTouch.Design
 		/// </summary>
 		static float GetScrollViewContentOffset (UIScrollView scroll) 
 		{
-			var insets = scroll.ContentInset;
-			return insets.Top;
+			return scroll.ContentInset.Top;
 		}
 		
 		// A magic incantation to make the frames represented in canvas-relative terms by shifting them depending
@@ -1532,7 +1528,7 @@ namespace MonoTouch.Design
 					objectAsView.Hidden = TypeParser.ParseBool (hiddenAttribute);
 					if (objectAsView.Hidden) {
 						objectAsView.Hidden = false;
-						objectAsView.Alpha = (objectAsView.Alpha *= .5f);
+						objectAsView.Alpha *= .5f;
 					}
 				}
 			}
@@ -1773,7 +1769,7 @@ namespace MonoTouch.Design
 			
 			var navigationBar = (UINavigationBar)model.ProxiedObject;
 			if (context.LocalName == "items") {
-				navigationBar.SetItems (((ProxiedView)model).Subviews.Select (s => (UINavigationItem)s.ProxiedObject).ToArray (), false);
+				navigationBar.SetItems (model.Subviews.Select (s => (UINavigationItem)s.ProxiedObject).ToArray (), false);
 			} else if (context.ElementKey == "titleTextAttributes") {
 				var subContext = context.CreateSubcontext ();
 				var titleTextAttributes = (UIStringAttributes)base.ParseCore (subContext);
@@ -1792,7 +1788,7 @@ namespace MonoTouch.Design
 			
 			var tabBar = (UITabBar)model.ProxiedObject;
 			if (context.LocalName == "items") {
-				tabBar.SetItems (((ProxiedView)model).Subviews.Select (s => (UITabBarItem)s.ProxiedObject).ToArray (), false);
+				tabBar.SetItems (model.Subviews.Select (s => (UITabBarItem)s.ProxiedObject).ToArray (), false);
 			}
 			
 			return found;
@@ -1868,14 +1864,13 @@ namespace MonoTouch.Design
 		protected override bool ParseElement (ProxiedTableView model, ParseContext context)
 		{
 			var found = base.ParseElement (model, context);
-			var tableViewModel = (ProxiedTableView)model;
-			var tableView = (UITableView)tableViewModel.ProxiedObject;
+			var tableView = (UITableView)model.ProxiedObject;
 			var source = (DesignTableViewSource)tableView.Source;
 			
 			if (context.ElementKey == "tableHeaderView") {
-				tableView.TableHeaderView = (UIView)tableViewModel.TableHeaderView.ProxiedObject;
+				tableView.TableHeaderView = (UIView)model.TableHeaderView.ProxiedObject;
 			} else if (context.ElementKey == "tableFooterView") {
-				tableView.TableFooterView = (UIView)tableViewModel.TableFooterView.ProxiedObject;
+				tableView.TableFooterView = (UIView)model.TableFooterView.ProxiedObject;
 			} else if (context.LocalName == "dataMode") {
 				tableView.Source = new DesignTableViewSource ();
 			} else if (context.LocalName == "prototypes") {
@@ -1883,7 +1878,7 @@ namespace MonoTouch.Design
 				source.SectionNames.Add (Tuple.Create ("     ", (string)null));
 				var cells = new List<UITableViewCell> ();
 				
-				foreach (var child in ((ProxiedView)tableViewModel).Subviews.OfType<ProxiedTableViewCell>()) {
+				foreach (var child in model.Subviews.OfType<ProxiedTableViewCell>()) {
 					var cell = (UITableViewCell)child.ProxiedObject;
 					cells.Add (cell);
 					// A row height of -1 means the default height, so no custom height is stored.
@@ -1896,11 +1891,11 @@ namespace MonoTouch.Design
 				
 				tableView.ReloadData ();
 			} else if (context.LocalName == "sections") {
-				foreach (var section in ((ProxiedView)tableViewModel).Subviews.OfType<ProxiedTableViewSection>()) {
+				foreach (var section in model.Subviews.OfType<ProxiedTableViewSection>()) {
 					source.SectionNames.Add (Tuple.Create (section.HeaderTitle, section.FooterTitle));
 					var cells = new List<UITableViewCell> ();
 
-					foreach (var child in ((ProxiedView)section).Subviews.Cast<ProxiedTableViewCell>()) {
+					foreach (var child in section.Subviews.Cast<ProxiedTableViewCell>()) {
 						var cell = (UITableViewCell)child.ProxiedObject;
 						cells.Add (cell);
 						if (child.RowHeight != -1) {
@@ -1914,9 +1909,9 @@ namespace MonoTouch.Design
 				// The table is reloaded and laid out before header and footer views are read, so
 				// they exist by then.
 				tableView.ReloadData ();
-				((UIView)tableView).LayoutIfNeeded ();
-				for (var i = 0; i < tableViewModel.Subviews.Length; i++) {
-					var section = tableViewModel.Subviews [i] as ProxiedTableViewSection;
+				tableView.LayoutIfNeeded ();
+				for (var i = 0; i < model.Subviews.Length; i++) {
+					var section = model.Subviews [i] as ProxiedTableViewSection;
 					if (section != null) {
 						section.ProxiedHeaderView = tableView.GetHeaderView (i);
 						section.ProxiedFooterView = tableView.GetFooterView (i);
@@ -1934,7 +1929,7 @@ namespace MonoTouch.Design
 			if (context.ElementKey == "contentView") {
 				var subContext = context.CreateSubcontext ();
 				ParseCore (subContext, cell.ContentView, null);
-				((ProxiedView)model).SetSubviews ((ProxiedView)subContext.ModelObject);
+				model.SetSubviews ((ProxiedView)subContext.ModelObject);
 				return true;
 			}
 			
@@ -1976,8 +1971,7 @@ namespace MonoTouch.Design
 		{
 			var found = base.ParseElement (model, context);			
 			
-			var collectionViewModel = (ProxiedCollectionView)model;
-			var collectionView = (UICollectionView)collectionViewModel.ProxiedObject;
+			var collectionView = (UICollectionView)model.ProxiedObject;
 			if (context.LocalName == "cells") {
 				foreach (var cell in context.AsXElement.Elements ()) {
 					var subContext = new ParseContext (context, cell, null);
@@ -1986,24 +1980,24 @@ namespace MonoTouch.Design
 					// when none is given.
 					var type = this.InstantiateNativeObject (subContext, out error).GetType ();
 					var reuseIdentifier = cell.AttributeOrDefault ("reuseIdentifier", null);
-					collectionView.RegisterClassForCell (type, (NSString)(string.IsNullOrWhiteSpace(reuseIdentifier) ? "__defaultCell" : reuseIdentifier));
+					collectionView.RegisterClassForCell (type, (NSString)(string.IsNullOrWhiteSpace(reuseIdentifier) ? DesignCollectionViewSource.DefaultCellId : reuseIdentifier));
 				}
 				
 				return true;
 			} else if (context.ElementKey == "backgroundView") {
-				collectionView.BackgroundView = (UIView)collectionViewModel.BackgroundView.ProxiedObject;
+				collectionView.BackgroundView = (UIView)model.BackgroundView.ProxiedObject;
 				return true;
 			} else if (context.ElementKey == "sectionHeaderView") {
 				ProxiedException error;
 				var type = this.InstantiateNativeObject (context, out error).GetType ();
 				var reuseIdentifier = context.AsXElement.AttributeOrDefault ("reuseIdentifier", null);
-				collectionView.RegisterClassForSupplementaryView (type, UICollectionElementKindSection.Header, (NSString)(string.IsNullOrWhiteSpace(reuseIdentifier) ? "__defaultHeader" : reuseIdentifier));
+				collectionView.RegisterClassForSupplementaryView (type, UICollectionElementKindSection.Header, (NSString)(string.IsNullOrWhiteSpace(reuseIdentifier) ? DesignCollectionViewSource.DefaultHeaderId : reuseIdentifier));
 				return true;
 			}else if (context.ElementKey == "sectionFooterView") {
 				ProxiedException error;
 				var type = this.InstantiateNativeObject (context, out error).GetType ();
 				var reuseIdentifier = context.AsXElement.AttributeOrDefault ("reuseIdentifier", null);
-				collectionView.RegisterClassForSupplementaryView (type, UICollectionElementKindSection.Footer, (NSString)(string.IsNullOrWhiteSpace(reuseIdentifier) ? "__defaultFooter" : reuseIdentifier));
+				collectionView.RegisterClassForSupplementaryView (type, UICollectionElementKindSection.Footer, (NSString)(string.IsNullOrWhiteSpace(reuseIdentifier) ? DesignCollectionViewSource.DefaultFooterId : reuseIdentifier));
 				return true;
 			}
 			
@@ -2016,7 +2010,7 @@ namespace MonoTouch.Design
 			
 			var cell = (UICollectionViewCell)model.ProxiedObject;
 			if (context.ElementKey == "contentView")
-				cell.ContentView.AddSubviews (((ProxiedView)model).Subviews.Select (s => (UIView)s.ProxiedObject).ToArray ());
+				cell.ContentView.AddSubviews (model.Subviews.Select (s => (UIView)s.ProxiedObject).ToArray ());
 			else
 				return found;
 			
@@ -2027,10 +2021,9 @@ namespace MonoTouch.Design
 		{
 			var found = base.ParseElement (model, context);
 			
-			var viewModel = (ProxiedToolbar)model;
-			var toolbar = (UIToolbar)viewModel.ProxiedObject;
+			var toolbar = (UIToolbar)model.ProxiedObject;
 			if (context.LocalName == "items")
-				toolbar.SetItems (((ProxiedView)viewModel).Subviews.Select (s => (UIBarButtonItem)s.ProxiedObject).ToArray (), false);
+				toolbar.SetItems (model.Subviews.Select (s => (UIBarButtonItem)s.ProxiedObject).ToArray (), false);
 			else
 				return found;
 			
@@ -2139,8 +2132,7 @@ namespace MonoTouch.Design
 		{
 			var found = base.ParseElement (model, context);
 			
-			var viewModel = (ProxiedButton)model;
-			var button = (UIButton)viewModel.ProxiedObject;
+			var button = (UIButton)model.ProxiedObject;
 			if (context.LocalName == "state") {
 				var state = base.ParseCore (context) as State;
 				state.ControlState = ServerTypeSystem.XmlToEnum<UIControlState> (context.AsXElement.AttributeOrDefault ("key", null));
@@ -2209,7 +2201,7 @@ namespace MonoTouch.Design
 					// Adjust the location on the screen
 					var inset = rootElement.GetInset ("insetFor6xAndEarlier");
 					if (inset == null && rootElement.Name.LocalName == "variation")
-						inset = ((XElement)rootElement.Parent).GetInset ("insetFor6xAndEarlier");
+						inset = rootElement.Parent.GetInset ("insetFor6xAndEarlier");
 					
 					if (inset != null) {
 						frame.X += inset.Value.X;
@@ -2259,18 +2251,18 @@ namespace MonoTouch.Design
 		{
 			var found = base.ParseElement (model, context);
 
-			var datePicker = ((ProxiedUiKitObject)model).ProxiedObject as UIDatePicker;
+			var datePicker = model.ProxiedObject as UIDatePicker;
 			// iOS6 will show the current date if date is not explicitly set.
 			// iOS7 might show the current date when it shouldn't so the "useCurrentDate" is introduced in iOS7
 			if (context.ElementKey == "date") {
 				// Show current date only in ios7 if useCurrentDate is true.
-				if (ServerParser.AtLeastiOS7 && !((ProxiedDatePicker)model).DontUseCurrentDate) return true;
+				if (ServerParser.AtLeastiOS7 && !model.DontUseCurrentDate) return true;
 				if (datePicker != null && datePicker.Mode != UIDatePickerMode.CountDownTimer) return false;
 				return true;
 			}
 			// set useCurrentDate property to false
 			else if (context.AttributeName == "useCurrentDate") {
-				((ProxiedDatePicker)model).DontUseCurrentDate = context.AsXAttribute.Value == "NO";
+				model.DontUseCurrentDate = context.AsXAttribute.Value == "NO";
 				return true;
 			}
 			return found;
@@ -2283,7 +2275,7 @@ namespace MonoTouch.Design
 			var item = (UIBarButtonItem)model.ProxiedObject;
 			if (context.ElementKey == "customView") {
 				// A custom view is taken from the item's first subview; the item must have one.
-				item.CustomView = (UIView)((ProxiedView)model).Subviews[0].ProxiedObject;
+				item.CustomView = (UIView)model.Subviews[0].ProxiedObject;
 			} else if (context.AttributeName == "width") {
 				item.Width = model.Frame.Width;
 			} else
