@@ -18,8 +18,7 @@ namespace MonoTouch.Design {
 			var cellDefinition = context.CellElement (indexPath);
 			var customSize = cellDefinition.ElementByKey ("customSize");
 			if (customSize != null)  {
-				var size = (SizeF) context.Parser.ParseCore (new ParseContext (context, customSize));
-				return new SizeF (size.Width, size.Height);
+				return (SizeF) context.Parser.ParseCore (new ParseContext (context, customSize));
 			} else {
 				return ((UICollectionViewFlowLayout) layout).ItemSize;
 			}

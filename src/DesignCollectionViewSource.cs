@@ -128,19 +128,19 @@ namespace MonoTouch.Design {
 		}
 
 		// to update the cell in the simulator, we need to re-parse the cell definition
-		void Reparse (XElement cell, UIView native, Xamarin.Designer.ProxiedException error)
+		void Reparse (XElement definition, UIView native, Xamarin.Designer.ProxiedException error)
 		{
 			// Cached objects for the element and all its descendants are dropped so the parse
 			// builds fresh state for the reused native view.
-			foreach (var v in cell.DescendantsAndSelf ()) {
+			foreach (var v in definition.DescendantsAndSelf ()) {
 				var id = v.GetId ();
 				if (id != null)
 					context.Cache.Remove (id);
 			}
 			// The frame is removed so the layout keeps control of the cell's position and size.
-			cell.RemoveByKey ("frame");
+			definition.RemoveByKey ("frame");
 
-			var cellContext = new ParseContext (context, cell);
+			var cellContext = new ParseContext (context, definition);
 			context.Parser.ParseCore (cellContext, native, error);
 		}
 

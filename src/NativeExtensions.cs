@@ -115,11 +115,11 @@ namespace MonoTouch.Design {
                         NSUserDefaults.StandardUserDefaults.RegisterDefaults (dict);
 
                         // change to whatever the new setting is
-                        var ptr = Dlfcn.dlopen (GraphicsServicesFramework, 0);
-                        if (ptr != IntPtr.Zero) {
-                            var nint = Dlfcn.dlsym (ptr, "GSApplicationSetUsesLegacyUI");
-                            if (nint != IntPtr.Zero)
-                                Marshal.GetDelegateForFunctionPointer<GSApplicationSetUsesLegacyUI> (nint) (value);
+                        var graphicsServices = Dlfcn.dlopen (GraphicsServicesFramework, 0);
+                        if (graphicsServices != IntPtr.Zero) {
+                            var setUsesLegacyUI = Dlfcn.dlsym (graphicsServices, "GSApplicationSetUsesLegacyUI");
+                            if (setUsesLegacyUI != IntPtr.Zero)
+                                Marshal.GetDelegateForFunctionPointer<GSApplicationSetUsesLegacyUI> (setUsesLegacyUI) (value);
                             // intentionally not closing it
                         }
 
@@ -303,8 +303,8 @@ namespace MonoTouch.Design {
         public static CGColor ToCGColor (this Tuple<float, float, float, float> color)
         {
                 var values = new float[] { color.Item1, color.Item2, color.Item3, 1.0f };
-                var colorWOAlpha = new CGColor (CGColorSpace.CreateGenericRgb (), values);
-                return new CGColor (colorWOAlpha, color.Item4);
+                var opaqueColor = new CGColor (CGColorSpace.CreateGenericRgb (), values);
+                return new CGColor (opaqueColor, color.Item4);
         }
 
         /// <summary>
@@ -373,8 +373,8 @@ namespace MonoTouch.Design {
         /// </summary>
         public static UIWindow[] GetAllWindows (bool onlyVisible)
         {
-                var wList = uiWindow.Handle.IntPtr_objc_msgSend_bool_bool (Selectors.allWindowsIncludingInternalWindowsOnlyVisibleWindows.Handle, true, onlyVisible);
-                var windows = Runtime.GetNSObject (wList) as NSArray;
+                var windowsHandle = uiWindow.Handle.IntPtr_objc_msgSend_bool_bool (Selectors.allWindowsIncludingInternalWindowsOnlyVisibleWindows.Handle, true, onlyVisible);
+                var windows = Runtime.GetNSObject (windowsHandle) as NSArray;
 
                 var result = new UIWindow [windows.Count];
 
@@ -501,10 +501,8 @@ namespace MonoTouch.Design {
         /// </summary>
         public static void SetIntrinsicContentSize (this UIView view, SizeF size)
         {
-                NSValue valueNS;
-
-                valueNS = NSValue.FromCGSize (size);
-                view.SetAssociatedObject (_swizzledIntrinsicContentSize.Handle, valueNS, ObjcAssociationPolicy.RetainNonatomic);
+                var value = NSValue.FromCGSize (size);
+                view.SetAssociatedObject (_swizzledIntrinsicContentSize.Handle, value, ObjcAssociationPolicy.RetainNonatomic);
 
                 var klass = view.Class;
 

@@ -221,10 +221,10 @@ namespace MonoTouch.Design
 
         private static void SetLabel (UILabel label, UIFont font, UIColor color)
         {
-            var stringSize = new NSString (label.Text).GetStringSize (font).Height;
+            var textHeight = new NSString (label.Text).GetStringSize (font).Height;
             // Only the height matters here. X, Y and width are overwritten by LayoutSubviews
             // straight after.
-            label.Frame = new RectangleF (0, 0, 0, stringSize);
+            label.Frame = new RectangleF (0, 0, 0, textHeight);
             label.Font = font;
             label.TextAlignment = UITextAlignment.Center;
             label.AdjustsFontSizeToFitWidth = true;
@@ -369,11 +369,11 @@ namespace MonoTouch.Design
             if (HasImage) {
                 base.Image = userImage;
             } else {
-                var size = Bounds;
+                var bounds = Bounds;
                 // With empty bounds there is nothing to draw yet. LayoutSubviews calls this again
                 // once a size is known.
-                if (!size.IsEmpty) {
-                    base.Image = ImageResourceManager.DrawPlaceholder (size.Size);
+                if (!bounds.IsEmpty) {
+                    base.Image = ImageResourceManager.DrawPlaceholder (bounds.Size);
                 }
             }
         }

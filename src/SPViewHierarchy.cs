@@ -8,7 +8,7 @@ namespace MonoTouch.Design
 {
 	public class SPViewHierarchy
 	{
-		[DllImport ("/System/Library/PrivateFrameworks/SockPuppetGizmo.framework/SockPuppetGizmo", EntryPoint="SPGenerateViewHierarchyFromPlist")]
+		[DllImport (NativeExtensions.SockPuppetGizmoFramework, EntryPoint="SPGenerateViewHierarchyFromPlist")]
 		static extern IntPtr SPGenerateViewHierarchyFromPlist (IntPtr plist, IntPtr plistFileName, IntPtr unknown1 = default (IntPtr), IntPtr rootViewControllerId = default (IntPtr), IntPtr unknown2 = default (IntPtr), long deviceVariant = 0);
 
 		public static readonly NSString RootKey = new NSString("root");
@@ -24,13 +24,13 @@ namespace MonoTouch.Design
 			if(!plist.TryGetValue(RootKey, out root))
 				throw new ArgumentException("plist expected to contain 'root' key");
 
-			string identifier = "";
+			string suffix = "";
 			if(controllerType != WKControllerType.None)
-				identifier = "-" + controllerType.ToString().ToLowerInvariant();
+				suffix = "-" + controllerType.ToString().ToLowerInvariant();
 
 			// The file name carries the controller type, e.g. "Interface-glance.plist" for a
 			// glance and "Interface.plist" when the type is None.
-			var plistFileName = new NSString("Interface" + identifier + ".plist");
+			var plistFileName = new NSString("Interface" + suffix + ".plist");
 
 			// The value stored under "root" goes in as the root view controller id; the other
 			// native arguments keep their defaults.
@@ -48,16 +48,16 @@ namespace MonoTouch.Design
 		public static void TryConvertImage(this NSMutableDictionary self, string key, Func<NSString, MonoTouch.UIKit.UIImage> converter)
 		{
 			var nskey = (NSString) key;
-			MonoTouch.UIKit.UIImage value = null;
+			MonoTouch.UIKit.UIImage image = null;
 
-			var val = (NSString) self [nskey];
-			if(val != null)
-				value = converter(val);
+			var imageName = (NSString) self [nskey];
+			if(imageName != null)
+				image = converter(imageName);
 
-			if(value == null)
+			if(image == null)
 				self.Remove(nskey);
 			else
-				self[nskey] = value;
+				self[nskey] = image;
 		}
 
 		/// <summary>

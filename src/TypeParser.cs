@@ -31,8 +31,8 @@ namespace MonoTouch.Design
 			
 		public static UIImage ParseImage (ParseContext ctx)
 		{
-			var element = ctx.AsXAttribute;
-			return ((SessionController) ctx.Controller).ImageResources.GetImage (element.Value);
+			var attribute = ctx.AsXAttribute;
+			return ((SessionController) ctx.Controller).ImageResources.GetImage (attribute.Value);
 		}
 			
 		public static UIDataDetectorType ParseDataDetector (ParseContext ctx)
@@ -130,9 +130,9 @@ namespace MonoTouch.Design
 			case null:
 				// With no colour space the element may name a system colour; if it names none, the
 				// code falls through to the error below.
-				var colorNameAtr = elem.AttributeOrDefault ("cocoaTouchSystemColor", null);
-				if (colorNameAtr != null) {
-					return NativeExtensions.GetSystemColor (colorNameAtr);
+				var colorName = elem.AttributeOrDefault ("cocoaTouchSystemColor", null);
+				if (colorName != null) {
+					return NativeExtensions.GetSystemColor (colorName);
 				}
 				break;
 			}
