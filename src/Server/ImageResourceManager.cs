@@ -32,14 +32,14 @@ namespace MonoTouch.Design.Server
 		{
 			defaultPlaceholder = DrawPlaceholder (new SizeF (150, 150));
 
-			var printer = new MonoTouch.ObjCRuntime.Class ("UIImage");
+			var imageClass = new MonoTouch.ObjCRuntime.Class ("UIImage");
 			// All four loaders share one replacement, so any file or named lookup first consults
 			// the current manager and falls back to the system loader only when no image is
 			// registered.
-			NativeExtensions.SwizzleClassMethod (printer, Selector.GetHandle ("fromBundle:"), SwizzledImageLoader);
-			NativeExtensions.SwizzleClassMethod (printer, Selector.GetHandle ("imageNamed:"), SwizzledImageLoader);
-			NativeExtensions.SwizzleClassMethod (printer, Selector.GetHandle ("imageWithContentsOfFile:"), SwizzledImageLoader);
-			NativeExtensions.SwizzleInstanceMethod (printer, Selector.GetHandle ("initWithContentsOfFile:"), SwizzledImageLoader);
+			NativeExtensions.SwizzleClassMethod (imageClass, Selector.GetHandle ("fromBundle:"), SwizzledImageLoader);
+			NativeExtensions.SwizzleClassMethod (imageClass, Selector.GetHandle ("imageNamed:"), SwizzledImageLoader);
+			NativeExtensions.SwizzleClassMethod (imageClass, Selector.GetHandle ("imageWithContentsOfFile:"), SwizzledImageLoader);
+			NativeExtensions.SwizzleInstanceMethod (imageClass, Selector.GetHandle ("initWithContentsOfFile:"), SwizzledImageLoader);
 		}
 
 		static IntPtr SwizzledImageLoader (IMP1 original, IntPtr id, IntPtr sel, IntPtr name)
@@ -243,9 +243,9 @@ namespace MonoTouch.Design.Server
 				var rectSz = NativeExtensions.RoundToMultiples (size, dashSize);
 				var rect = new RectangleF ((size.Width - rectSz.Width) / 2, (size.Height - rectSz.Height) / 2, rectSz.Width, rectSz.Height);
 				var center = rect.Center ();
-				var bgColor = new UIColor (1, 1, 1, 0.67f);
+				var outlineColor = new UIColor (1, 1, 1, 0.67f);
 
-				bgColor.SetStroke ();
+				outlineColor.SetStroke ();
 				UIColor.Clear.SetFill ();
 
 				var path = UIBezierPath.FromRect (rect);
@@ -258,7 +258,7 @@ namespace MonoTouch.Design.Server
 				var sz = str.GetStringSize (UIFont.PreferredBody, size);
 				str.DrawString (new PointF (center.X - sz.Width / 2, center.Y - sz.Height / 2), new UIStringAttributes {
 					Font = UIFont.PreferredBody,
-					ForegroundColor = bgColor,
+					ForegroundColor = outlineColor,
 				});
 
 				return UIGraphics.GetImageFromCurrentImageContext ();

@@ -22,8 +22,8 @@ namespace MonoTouch.Design.Server
 				Preflight (vc.View);
 
 			if (vc is ProxiedWKInterfaceController) {
-				var uivc = (UIViewController)((ProxiedUiKitObject)vc).ProxiedObject;
-				Preflight ((ProxiedUiKitObject)vc, uivc.View);
+				var uivc = (UIViewController)vc.ProxiedObject;
+				Preflight (vc, uivc.View);
 
 				foreach (var subview in ((ProxiedWKInterfaceController)vc).Subviews)
 					Preflight (subview);
@@ -70,13 +70,13 @@ namespace MonoTouch.Design.Server
 					var row = visual.Parent as ProxiedWKInterfaceTableRow;
 					// A table row whose group has no subviews is drawn as a labelled row
 					// placeholder.
-					if (row != null && !((ProxiedView)row.Group).Subviews.Any ()) {
+					if (row != null && !row.Group.Subviews.Any ()) {
 						imgView.Image = ImageResourceManager.DrawWKInterfaceGroupPlaceholder (imgView.Frame.Size, "Table Row");
 					} else {
 						var group = visual as ProxiedWKInterfaceGroup;
 						// Only empty groups get a placeholder. Pickers and activity rings always
 						// get one.
-						if (group != null && !((ProxiedView)group).Subviews.Any ()) {
+						if (group != null && !group.Subviews.Any ()) {
 							imgView.Image = ImageResourceManager.DrawWKInterfaceGroupPlaceholder (imgView.Frame.Size, "Group");
 						}
 
@@ -312,9 +312,8 @@ namespace MonoTouch.Design.Server
 			var defaultSize = GetDefaultScreenSize (model, out renderAsPad);
 			var orientation = metrics.Orientation;
 			var parentScreenMetrics = model.Storyboard != null ? model.Storyboard.DefaultSimulatedMetrics : null;
-			// This is true only when an orientation is set and it is not portrait; the width and
-			// height swap further down depends on it.
-			var isPortrait = orientation != null && !orientation.IsPortrait;
+			// The width and height swap further down depends on this.
+			var isLandscape = orientation != null && !orientation.IsPortrait;
 
 			if (model.ProxiedObject is UIView) {
 				defaultSize = ((UIView)model.ProxiedObject).Frame.ToRectangleF ();
@@ -348,13 +347,12 @@ namespace MonoTouch.Design.Server
 
 				// For a view controller the size comes from its root view; otherwise the model
 				// itself must be a view.
-				var fc = model is ProxiedViewController ? ((ProxiedViewController)model).View : model as ProxiedView;
-				ProxiedView fv = (ProxiedView)fc;
+				var freeformView = model is ProxiedViewController ? ((ProxiedViewController)model).View : model as ProxiedView;
 
 				if (!freeformMetrics.Size.IsEmpty) {
 					defaultSize = new RectangleF (PointF.Empty, freeformMetrics.Size);
-				} else if (fv != null) {
-					defaultSize = ((UIView)fv.ProxiedObject).Frame.ToRectangleF ();
+				} else if (freeformView != null) {
+					defaultSize = ((UIView)freeformView.ProxiedObject).Frame.ToRectangleF ();
 
 					// if no explicit size given, calculate what the size might be 
 					var h = 0f;
@@ -379,7 +377,7 @@ namespace MonoTouch.Design.Server
 					// The recursion stops after one step, because the parent's destination is not
 					// another split detail.
 					defaultSize = GetScreenSize (model, parentScreenMetrics, out renderAsPad).ToRectangleF ();
-					isPortrait = false;
+					isLandscape = false;
 				} else if (model.TargetRuntime == DeviceFamily.AppleTV) {
 					defaultSize = appleTVDetail;
 				} else  {
@@ -392,7 +390,7 @@ namespace MonoTouch.Design.Server
 					defaultSize = GetScreenSize (model, parentScreenMetrics, out renderAsPad).ToRectangleF ();
 					if (renderAsPad)
 						defaultSize.Width = 320;					
-					isPortrait = false;
+					isLandscape = false;
 				} else if (model.IsTVStoryboard) {
 					defaultSize = appleTVMaster;
 				} else {
@@ -427,7 +425,7 @@ namespace MonoTouch.Design.Server
 			}
 
 			// make sure the simulated size and orientation are in sync
-			if (isPortrait && !(metrics.Destination is SimulatedFreeformSizeMetrics))
+			if (isLandscape && !(metrics.Destination is SimulatedFreeformSizeMetrics))
 				defaultSize = new RectangleF (defaultSize.Location, new SizeF (defaultSize.Height, defaultSize.Width));
 
 			return defaultSize;
@@ -466,9 +464,9 @@ namespace MonoTouch.Design.Server
 			// View controllers are given the raw size and lay out their own bars. Plain views get
 			// the adjusted size.
 			if (model is ProxiedViewController)
-				((VisualObject)model).SetFrame (rawsize.ToRectangleF ());
+				model.SetFrame (rawsize.ToRectangleF ());
 			else
-				((VisualObject)model).SetFrame (size.ToRectangleF ());
+				model.SetFrame (size.ToRectangleF ());
 
 			// The owning scene keeps its location but takes the raw size.
 			if (model.Parent is Scene) {

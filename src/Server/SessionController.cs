@@ -546,7 +546,7 @@ namespace MonoTouch.Design.Server {
 		[DllImport ("/System/Library/Frameworks/CoreGraphics.framework/CoreGraphics", EntryPoint="CGFontRetain")]
 		static extern IntPtr CGFontRetain(IntPtr font);
 		[DllImport ("/System/Library/Frameworks/CoreGraphics.framework/CoreGraphics", EntryPoint="CGDataProviderRetain")]
-		static extern IntPtr CGDataProviderRetain(IntPtr font);
+		static extern IntPtr CGDataProviderRetain(IntPtr provider);
 		
 		static SerializableDictionary<string> GetLocaleRegistry()
 		{

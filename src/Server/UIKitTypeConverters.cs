@@ -254,8 +254,7 @@ namespace MonoTouch.Design.Server
 		{
 			// Enums are written as their numeric value, while parsing also accepts names, ignoring
 			// case.
-			int e = Convert.ToInt32 (value);
-			return e.ToString ();
+			return Convert.ToInt32 (value).ToString ();
 		}
 	}
 
@@ -332,8 +331,7 @@ namespace MonoTouch.Design.Server
 		{
 			// A null locale is written as the current locale's identifier, so null does not
 			// round-trip.
-			var val = (value == null ? NSLocale.CurrentLocale : (NSLocale)value).LocaleIdentifier;
-			return val;
+			return (value == null ? NSLocale.CurrentLocale : (NSLocale)value).LocaleIdentifier;
 		}
 	}
 
@@ -358,10 +356,10 @@ namespace MonoTouch.Design.Server
 			}
 		}
 
-		public override object ConvertTo (ITypeDescriptorContext context, CultureInfo culture, object value, Type destinatonType)
+		public override object ConvertTo (ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
-			var var = (UIEdgeInsets)value;
-			return string.Format ("MinX={0},MinY={1},MaxX={2},MaxY={3}", var.Left.ToDesignerString (), var.Top.ToDesignerString (), var.Right.ToDesignerString (), var.Bottom.ToDesignerString ());
+			var insets = (UIEdgeInsets)value;
+			return string.Format ("MinX={0},MinY={1},MaxX={2},MaxY={3}", insets.Left.ToDesignerString (), insets.Top.ToDesignerString (), insets.Right.ToDesignerString (), insets.Bottom.ToDesignerString ());
 		}
 	}
 
