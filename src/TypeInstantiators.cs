@@ -25,7 +25,7 @@ namespace MonoTouch.Design
 				// returned.
 				string style = blurEffect.AttributeOrDefault ("style", null);
 
-				// create the UIEffectView
+				// create the UIVisualEffectView
 				if (!string.IsNullOrEmpty (style)) {
 					UIBlurEffect effect = UIBlurEffect.FromStyle (XmlEnumMapper.XmlToEnum<UIBlurEffectStyle> (style));
 					return new UIVisualEffectView (effect);
@@ -43,9 +43,7 @@ namespace MonoTouch.Design
 					PlaceholderStyle.ViewController)
 			};
 
-			var result = new UINavigationController (viewController);
-
-			return result;
+			return new UINavigationController (viewController);
 		}
 
 		public class PageViewControllerDelegate : UIPageViewControllerDelegate
@@ -93,9 +91,9 @@ namespace MonoTouch.Design
 			pageViewController.SetViewControllers (controllers, UIPageViewControllerNavigationDirection.Forward, false, null);
 			// The page view controller holds its delegate only weakly, so the static list keeps
 			// each delegate from being collected while the controller is still live.
-			var audod = new PageViewControllerDelegate ();
-			pageViewController.Delegate = audod;
-			Delegates.Add (audod);
+			var pageDelegate = new PageViewControllerDelegate ();
+			pageViewController.Delegate = pageDelegate;
+			Delegates.Add (pageDelegate);
 			// Reading View forces the controller to load its view now, once the pages and delegate
 			// are set.
 			GC.KeepAlive (pageViewController.View);
@@ -138,7 +136,7 @@ namespace MonoTouch.Design
 			var layout = view == null ? null : view.ElementByKey ("collectionViewLayout");
 			// A collection view controller without a layout element falls back to a flow layout,
 			// since the controller needs one to be created.
-			var collectionViewLayout = layout == null ? (UICollectionViewLayout)new UICollectionViewFlowLayout () : (UICollectionViewLayout)context.Parser.ParseCore (new ParseContext (context, layout));
+			var collectionViewLayout = layout == null ? new UICollectionViewFlowLayout () : (UICollectionViewLayout)context.Parser.ParseCore (new ParseContext (context, layout));
 
 			// the controller managers the collectionView and its datasource.
 			var viewController = new UICollectionViewController (collectionViewLayout);
@@ -152,7 +150,7 @@ namespace MonoTouch.Design
 			var layout = context.AsXElement.ElementByKey ("collectionViewLayout");
 
 			var rectangle = frame == null ? RectangleF.Empty : (RectangleF)context.Parser.ParseCore (new ParseContext (context, frame));
-			var collectionViewLayout = layout == null ? (UICollectionViewLayout)new UICollectionViewFlowLayout () : (UICollectionViewLayout)context.Parser.ParseCore (new ParseContext (context, layout));
+			var collectionViewLayout = layout == null ? new UICollectionViewFlowLayout () : (UICollectionViewLayout)context.Parser.ParseCore (new ParseContext (context, layout));
 
 			var collectionView = new UICollectionView (rectangle, collectionViewLayout) {
 				DataSource = new DesignCollectionViewSource (context)
@@ -174,12 +172,12 @@ namespace MonoTouch.Design
 			result.ItemSize = 									context.AsXElement.GetSize ("itemSize") ?? SizeF.Empty;
 
 			// A missing sectionInset becomes an empty element, so every inset defaults to 0.
-			var element = 										context.AsXElement.ElementByKey ("sectionInset") ?? new XElement ("inset");
+			var element = context.AsXElement.ElementByKey ("sectionInset") ?? new XElement ("inset");
 			result.SectionInset = new UIEdgeInsets (
-				(float)element.AttributeOrDefault<float>("minY", 0f),
-				(float)element.AttributeOrDefault<float>("minX", 0f),
-				(float)element.AttributeOrDefault<float>("maxY", 0f),
-				(float)element.AttributeOrDefault<float>("maxX", 0f)
+				element.AttributeOrDefault<float>("minY", 0f),
+				element.AttributeOrDefault<float>("minX", 0f),
+				element.AttributeOrDefault<float>("maxY", 0f),
+				element.AttributeOrDefault<float>("maxX", 0f)
 			);
 
 			result.MinimumInteritemSpacing = 					context.AsXElement.AttributeOrDefault<float> ("minimumInteritemSpacing" , 0.0f);
@@ -213,15 +211,15 @@ namespace MonoTouch.Design
 		public static UITableViewCell CreateTableViewCell (ParseContext context)
 		{
 			UITableViewCell result;
-			var Element = context.AsXElement;
-			var _style = Element.Attribute ("style");
-			var style = _style == null ? (UITableViewCellStyle?) null : _style.Value.XmlToEnum<UITableViewCellStyle> ();
+			var element = context.AsXElement;
+			var styleAttribute = element.Attribute ("style");
+			var style = styleAttribute == null ? (UITableViewCellStyle?) null : styleAttribute.Value.XmlToEnum<UITableViewCellStyle> ();
 
 			if (style != null) {
 				result = new UITableViewCell ((UITableViewCellStyle)style,
-									Element.AttributeOrDefault ("reuseIdentifier", null));
+									element.AttributeOrDefault ("reuseIdentifier", null));
 			} else
-				result = NativeExtensions.UITableViewCellWithFrameReuseIdentifier (RectangleF.Empty, Element.AttributeOrDefault ("reuseIdentifier", null));
+				result = NativeExtensions.UITableViewCellWithFrameReuseIdentifier (RectangleF.Empty, element.AttributeOrDefault ("reuseIdentifier", null));
 
 			return result;
 		}
@@ -270,8 +268,7 @@ namespace MonoTouch.Design
 
 		public static UILabel CreateLabel (ParseContext context)
 		{
-			var res = new UILabel { BackgroundColor = UIColor.Clear };
-			return res;
+			return new UILabel { BackgroundColor = UIColor.Clear };
 		}
 
 		public static UIImageView CreateImageView (ParseContext context)
@@ -287,26 +284,26 @@ namespace MonoTouch.Design
 		public static UISlider CreateSlider (ParseContext context)
 		{
 			var element = context.AsXElement;
-			var s = new UISlider ();
+			var slider = new UISlider ();
 
-			var val = element.AttributeOrDefault ("value", null);
+			var value = element.AttributeOrDefault ("value", null);
 			var minValue = element.AttributeOrDefault ("minValue", null);
 			var maxValue = element.AttributeOrDefault ("maxValue", null);
 
 			// Max is set before min and value, so a new range is in place before the value is
 			// clamped to it.
 			if (maxValue != null) {
-				s.MaxValue = maxValue.ToDesignerFloat ();
+				slider.MaxValue = maxValue.ToDesignerFloat ();
 			}
 			if (minValue != null) {
-				s.MinValue = minValue.ToDesignerFloat ();
+				slider.MinValue = minValue.ToDesignerFloat ();
 			}
 
-			if (val != null) {
-				s.Value = val.ToDesignerFloat ();
+			if (value != null) {
+				slider.Value = value.ToDesignerFloat ();
 			}
 
-			return s;
+			return slider;
 		}
 
 		public static UIButton CreateButton (ParseContext context)
@@ -387,10 +384,10 @@ namespace MonoTouch.Design
 
 		public static UIEdgeInsets CreateEdgeInset (ParseContext context)
 		{
-			return new UIEdgeInsets ((float)context.AsXElement.AttributeOrDefault<float> ("minY", 0.0f),
-							   (float)context.AsXElement.AttributeOrDefault<float> ("minX", 0.0f),
-							   (float)context.AsXElement.AttributeOrDefault<float> ("maxY", 0.0f),
-							   (float)context.AsXElement.AttributeOrDefault<float> ("maxX", 0.0f));
+			return new UIEdgeInsets (context.AsXElement.AttributeOrDefault<float> ("minY", 0.0f),
+							   context.AsXElement.AttributeOrDefault<float> ("minX", 0.0f),
+							   context.AsXElement.AttributeOrDefault<float> ("maxY", 0.0f),
+							   context.AsXElement.AttributeOrDefault<float> ("maxX", 0.0f));
 		}
 
 		public static NSData CreateMutableData (ParseContext context)
@@ -416,9 +413,9 @@ namespace MonoTouch.Design
 		public static NSLocale CreateLocale (ParseContext context)
 		{
 			var element = context.AsXElement;
-			var _id = element.Attribute ("localeIdentifier");
+			var localeIdentifier = element.Attribute ("localeIdentifier");
 
-			return new NSLocale (_id.Value);
+			return new NSLocale (localeIdentifier.Value);
 		}
 
 		public static NSTimeZone CreateTimeZone (ParseContext context)
@@ -438,9 +435,9 @@ namespace MonoTouch.Design
 			// layoutGuides element; any other parent is not supported.
 			if (context.ParentModel is Scene) {
 				Scene scene = (Scene)context.ParentModel;
-				controller = (UIViewController)((ProxiedUiKitObject)scene.ViewController).ProxiedObject;
+				controller = (UIViewController)scene.ViewController.ProxiedObject;
 			} else if (context.ParentModel is LayoutGuides && context.ParentModel.Parent is ProxiedViewController) {
-				controller = (UIViewController)((ProxiedUiKitObject)(ProxiedViewController)context.ParentModel.Parent).ProxiedObject;
+				controller = (UIViewController)((ProxiedViewController)context.ParentModel.Parent).ProxiedObject;
 			} else {
 				throw new NotSupportedException ();
 			}

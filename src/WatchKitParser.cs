@@ -64,9 +64,9 @@ namespace MonoTouch.Design
 				return;
 			}
 
-			var views = context.ModelObject as ProxiedWKInterfaceView;
-			if (views != null) {
-				InstantiateAndMatchNativeObjects (views, context);
+			var interfaceView = context.ModelObject as ProxiedWKInterfaceView;
+			if (interfaceView != null) {
+				InstantiateAndMatchNativeObjects (interfaceView, context);
 				return;
 			}
 		}
@@ -522,10 +522,10 @@ namespace MonoTouch.Design
 		{
 			var dict = context.ItemPlist;
 
-			foreach (var image in new[] { "maximumImage", "minimumImage" }) {
-				model.IfHasProperty (image, (XAttribute obj) => {
-					dict[image] = (NSString)obj.Value;
-					dict.TryConvertImage(image, context.GetImage);
+			foreach (var imageKey in new[] { "maximumImage", "minimumImage" }) {
+				model.IfHasProperty (imageKey, (XAttribute obj) => {
+					dict[imageKey] = (NSString)obj.Value;
+					dict.TryConvertImage(imageKey, context.GetImage);
 				});
 			}
 

@@ -20,7 +20,7 @@ namespace MonoTouch.Design {
 				
 				{ Tuple.Create (typeof(UIKit.UIStatusBarStyle), "blackTranslucent"), UIKit.UIStatusBarStyle.BlackTranslucent.ToString () },
 				{ Tuple.Create (typeof(UIKit.UIStatusBarStyle), "blackOpaque"), UIKit.UIStatusBarStyle.BlackOpaque.ToString () },
-				{ Tuple.Create (typeof (UIKit.UIStatusBarStyle), "lightContent"), "LightContent" },
+				{ Tuple.Create (typeof (UIKit.UIStatusBarStyle), "lightContent"), UIKit.UIStatusBarStyle.LightContent.ToString () },
 
 				{ Tuple.Create (typeof (UIKit.UITableViewCellStyle), "IBUITableViewCellStyleDefault"), UIKit.UITableViewCellStyle.Default.ToString () },
 				{ Tuple.Create (typeof (UIKit.UITableViewCellStyle), "IBUITableViewCellStyleSubtitle"), UIKit.UITableViewCellStyle.Subtitle.ToString () },
